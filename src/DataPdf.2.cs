@@ -1,5 +1,6 @@
 using PdfSharp.Pdf;
 using PdfSharp.Drawing;
+using XFontStyle = PdfSharp.Drawing.XFontStyleEx;
 using System;
 using System.Drawing;
 using System.IO;

@@ -7,6 +7,7 @@ using System.Windows.Forms.DataVisualization.Charting;
 using Newtonsoft.Json;
 using PdfSharp.Pdf;
 using PdfSharp.Drawing;
+using XFontStyle = PdfSharp.Drawing.XFontStyleEx;
 using PdfSharp.Drawing.Layout;
 
 namespace LicitEval

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
 using PdfSharp.Drawing;
+using XFontStyle = PdfSharp.Drawing.XFontStyleEx;
 using PdfSharp.Drawing.Layout;
 using PdfSharp.Pdf;
 
@@ -224,7 +225,7 @@ namespace LicitEval
         /// Draws the emblem, if any, and the fixed header fields at absolute positions on page one.
         /// Those positions assume the table starts at Y 200.
         /// </summary>
-        private static void DibujarEncabezadoYPictureBox(XGraphics graph, XTextFormatter textFormatter, PictureBox pictureBoxEscudo, string datoslblOrganismo, string datostBoxExpediente, string datostBoxDescripcion, string datostBoxPBL, string datostBoxLicitadoresAdmitidos, string datostBoxPuntosPrecio, XFont font10, XFont font10N, XFont font12N, XFont font16N, PdfPage pdfPage)
+        internal static void DibujarEncabezadoYPictureBox(XGraphics graph, XTextFormatter textFormatter, PictureBox pictureBoxEscudo, string datoslblOrganismo, string datostBoxExpediente, string datostBoxDescripcion, string datostBoxPBL, string datostBoxLicitadoresAdmitidos, string datostBoxPuntosPrecio, XFont font10, XFont font10N, XFont font12N, XFont font16N, PdfPage pdfPage, string lblTextoNuevo = "Informe puntuación criterio precio.")
         {
             // Dibujar imagen PictureBox si existe
             if (pictureBoxEscudo.Image != null)
@@ -268,7 +269,6 @@ namespace LicitEval
             }
 
             // Dibujar texto en el PDF
-            string lblTextoNuevo = "Informe puntuación criterio precio.";
 
             // Crear un XRect para definir el rectángulo en el que se dibujará el texto
             XRect rect = new XRect(35, 75, pdfPage.Width.Point - 100, 30);

@@ -388,6 +388,7 @@ namespace LicitEval
                             };
                             listaCriterios.Add(criterio);
                         }
+                        RellenarDataGridPanelCriterios(listaCriterios);
                     }
                     MessageBox.Show("Datos cargados desde el archivo XML");
                 }
@@ -838,6 +839,73 @@ namespace LicitEval
                 MessageBox.Show("Debe introducir la oferta en todos los licitadores. ", "Atención", MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
 
+        }
+
+        /// <summary>
+        /// Aplica el método elegido en la pestaña 1: el art. 85 RGLCAP según el número de
+        /// licitadores, una baja máxima sobre el PBL o una diferencia máxima bajo la media.
+        /// </summary>
+        private void DetectarOfertasAnormalmenteBajas()
+        {
+            if (rBArt85.Checked)
+            {
+                DetectarOfertasAnormalmenteBajasNormal();
+            }
+            else if (rBBajasPorcienMax.Checked)
+            {
+                DetectarOfertasPorPorcentaje(tBoxBajasPorcienMax, false);
+            }
+            else if (rBDiferenciaSobreMedia.Checked)
+            {
+                DetectarOfertasPorPorcentaje(tBoxDiferenciaSobreMedia, true);
+            }
+        }
+
+        /// <summary>
+        /// Marca como temeraria cada oferta que queda por debajo de la referencia (el PBL, o la
+        /// media de las ofertas si sobreMedia) en más del porcentaje escrito. Por ejemplo, con PBL
+        /// 100.000 y un 20 %, la baja temeraria es 80.000 y se marca una oferta de 79.000.
+        /// </summary>
+        private void DetectarOfertasPorPorcentaje(TextBox tBoxPorcentaje, bool sobreMedia)
+        {
+            if (!decimal.TryParse(tBoxPBL.Text, out decimal presupuestoLicitacion) ||
+                !decimal.TryParse(tBoxPorcentaje.Text, out decimal porcentaje))
+            {
+                MessageBox.Show("Debe introducir el PBL y el porcentaje del método elegido.", "Atención", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                return;
+            }
+
+            try
+            {
+                List<decimal> ofertas = new List<decimal>();
+                foreach (DataGridViewRow row in dataGridView1.Rows)
+                {
+                    if (!row.IsNewRow)
+                    {
+                        ofertas.Add(Convert.ToDecimal(row.Cells["Oferta"].Value));
+                    }
+                }
+
+                decimal media = ofertas.Average();
+                lblMediaTodasOfertas.Text = media.ToString("N" + decimales);
+                lblMediaOfertasIncluidas.Text = "----";
+
+                decimal referencia = sobreMedia ? media : presupuestoLicitacion;
+                for (int i = 0; i < ofertas.Count; i++)
+                {
+                    decimal diferenciaPorcentual = (referencia - ofertas[i]) / referencia * 100;
+                    bool temeraria = diferenciaPorcentual > porcentaje;
+                    dataGridView1.Rows[i].Cells["Oferta Temeraria"].Value = temeraria ? "Sí" : "No";
+                    dataGridView1.Rows[i].Cells["Admitido"].Value = !temeraria;
+                }
+
+                decimal bajaTemeraria = referencia * (1 - porcentaje / 100);
+                lblImporteBajaTemeraria.Text = bajaTemeraria.ToString("N" + decimales);
+            }
+            catch (Exception)
+            {
+                MessageBox.Show("Debe introducir la oferta en todos los licitadores. ", "Atención", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+            }
         }
 
         /// <summary>

@@ -398,6 +398,25 @@ namespace LicitEval
             tBoxMensaje.Text = resultado;
         }
 
+        /// <summary>
+        /// Escribe en tBoxMensaje la regla que ha aplicado DetectarOfertasAnormalmenteBajas.
+        /// </summary>
+        private void Informacion()
+        {
+            if (rBArt85.Checked)
+            {
+                InformacionArt85();
+            }
+            else if (rBBajasPorcienMax.Checked)
+            {
+                tBoxMensaje.Text = "Se consideran anormalmente bajas las ofertas cuya baja sobre el presupuesto base de licitación supere el " + tBoxBajasPorcienMax.Text + " %.";
+            }
+            else if (rBDiferenciaSobreMedia.Checked)
+            {
+                tBoxMensaje.Text = "Se consideran anormalmente bajas las ofertas inferiores en más del " + tBoxDiferenciaSobreMedia.Text + " % a la media aritmética de las ofertas presentadas.";
+            }
+        }
+
         private void OrdenarPorOferta()
         {
             try

@@ -19,11 +19,6 @@ namespace LicitEval
         #region -------------------------------------DEFINICIONES GENERALES, CÁLCULO para que funcionen dentro y fuera del TabControl
 
 
-        /// <summary>
-        /// Number of decimals used in every "N" format here: the best-offer label and the
-        /// minimum-score fields.
-        /// </summary>
-        public int decimales = 0;
 
        
        
@@ -427,6 +422,47 @@ namespace LicitEval
             }
         }
 
+
+        /// <summary>
+        /// Rellena los textos que imprimen los informes: la tipología elegida y la fórmula con
+        /// la forma en que se calcula.
+        /// </summary>
+        private void ActualizarTextoLabel()
+        {
+            bool inversa = rBMenorMayor.Checked;
+            lblTextosTipoFormula.Text = inversa ? rBMenorMayor.Text : rBMayorMayor.Checked ? rBMayorMayor.Text : "";
+
+            string formula = (inversa ? comboBoxInversa : comboBoxDirecta).SelectedItem?.ToString();
+            string calculo;
+            switch (formula)
+            {
+                case "Proporcional regla de tres simple":
+                    calculo = inversa ? "Puntuación = Puntos × Oferta más ventajosa / Oferta" : "Puntuación = Puntos × Oferta / Oferta más ventajosa";
+                    break;
+                case "Proporcional puntuación mínima al tipo":
+                    calculo = inversa ? "Puntuación = Puntos × (PBL − Oferta) / (PBL − Oferta más ventajosa)" : "Puntuación = Puntos × (Oferta − PBL) / (Oferta más ventajosa − PBL)";
+                    break;
+                case "Proporcional puntuación mínima determinada":
+                    calculo = inversa ? "Puntuación = Pmín + (Puntos − Pmín) × Baja / Baja máxima" : "Puntuación = Pmín + (Puntos − Pmín) × (Oferta − PBL) / (Oferta máxima − PBL)";
+                    break;
+                case "Proporcional reparto puntos":
+                    calculo = "Puntuación = Puntos × Baja / Σ Bajas";
+                    break;
+                case "Proporcional puntuación mínima 0 puntos":
+                    calculo = "Puntuación = Puntos × (Oferta máxima − Oferta) / (Oferta máxima − Oferta mínima)";
+                    break;
+                case "Proporcional determinada por valor K":
+                    calculo = "Puntuación = Puntos × Baja / PBL × K";
+                    break;
+                case "Fórmula proporcionada por usuario":
+                    calculo = "Puntuación = " + (inversa ? tBoxFormula1.Text : tBoxFormula2.Text);
+                    break;
+                default:
+                    calculo = "";
+                    break;
+            }
+            lblTextosFormulas.Text = formula + ":" + Environment.NewLine + calculo;
+        }
 
         private void CalcularPuntosProporcionalDirecta()
         {

@@ -8,9 +8,6 @@ using PdfSharp.Pdf;
 using System.Linq;
 using System.Drawing.Printing;
 using Newtonsoft.Json;
-using QuestPDF.Fluent;
-using QuestPDF.Helpers;
-using QuestPDF.Infrastructure;
 using Image = System.Drawing.Image;
 using Color = System.Drawing.Color;
 
@@ -494,6 +491,32 @@ namespace LicitEval
                 }
             }
 
+        }
+
+        /// <summary>
+        /// Cambia los signos que insertan los botones de FormulasForm (× ÷ −) por los que lee
+        /// NCalc. Los [marcadores] los sustituye quien llama.
+        /// </summary>
+        private string PreprocesarFormula(string formula)
+        {
+            return formula.Replace("×", "*").Replace("÷", "/").Replace("−", "-");
+        }
+
+        /// <summary>
+        /// Evalúa la expresión con NCalc. Una expresión que no se puede evaluar muestra el error y
+        /// da 0.
+        /// </summary>
+        private decimal EvaluarFormula(string expresion)
+        {
+            try
+            {
+                return Convert.ToDecimal(new Expression(expresion).Evaluate());
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show("Error al evaluar la fórmula: " + ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return 0;
+            }
         }
 
         /// <summary>

@@ -15,12 +15,8 @@ using Newtonsoft.Json;
 using System.Threading;
 using System.Globalization;
 using System.Net.NetworkInformation;
-using QuestPDF.Fluent;
-using QuestPDF.Helpers;
-using QuestPDF.Infrastructure;
 using NCalc;
 
-using LicitEval.Code;
 using static System.Windows.Forms.VisualStyles.VisualStyleElement.TrackBar;
 
 
