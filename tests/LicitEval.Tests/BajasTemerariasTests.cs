@@ -1,0 +1,148 @@
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using System.Windows.Forms.DataVisualization.Charting;
+using PdfSharp.Pdf.IO;
+using Xunit;
+using static LicitEval.Tests.Ayuda;
+
+namespace LicitEval.Tests
+{
+    /// <summary>Pestaña 1: detección de ofertas anormalmente bajas, orden, gráfico e informe.</summary>
+    public class BajasTemerariasTests
+    {
+        private static string[] Temerarias(global::LicitEval.LicitEval v) =>
+            ((DataTable)Rejilla(v, "dataGridView1").DataSource).Rows.Cast<DataRow>().Select(r => r["Oferta Temeraria"].ToString()).ToArray();
+
+        private static string Importe(global::LicitEval.LicitEval v, decimal valor) => valor.ToString("N" + v.decimales);
+
+        [Theory]
+        [InlineData("100000", new double[] { 74000 }, new[] { "Sí" }, 75000, "un solo licitador")]
+        [InlineData("100000", new double[] { 100000, 79000 }, new[] { "No", "Sí" }, 80000, "dos licitadores")]
+        [InlineData("100", new double[] { 80, 90, 120 }, new[] { "No", "No", "No" }, 76.5, "tres licitadores")]
+        [InlineData("100", new double[] { 100, 98, 90, 80, 60 }, new[] { "No", "No", "No", "No", "Sí" }, 69, "cuatro o más")]
+        public void Art85SegunNumeroDeLicitadores(string pbl, double[] ofertas, string[] esperadas, double umbral, string texto)
+        {
+            using (var v = NuevaVentana())
+            {
+                Licitadores(v, pbl, ofertas.Select(o => (decimal)o).ToArray());
+                ConDialogos(() => Pulsar(v, "btnCalcular"));
+
+                Assert.Equal(ofertas.Length.ToString(), Ctl<Label>(v, "lblNumLicitadores").Text);
+                Assert.Equal(esperadas, Temerarias(v));
+                Assert.Equal(Importe(v, (decimal)umbral), Ctl<Label>(v, "lblImporteBajaTemeraria").Text);
+                Assert.Contains(texto.Split(' ').Last(), Ctl<TextBox>(v, "tBoxMensaje").Text);
+            }
+        }
+
+        [Fact]
+        public void TresLicitadoresExcluyeLaMayorDeLaMedia()
+        {
+            using (var v = NuevaVentana())
+            {
+                Licitadores(v, "100", 80, 90, 120);
+                ConDialogos(() => Pulsar(v, "btnCalcular"));
+                Assert.Equal(Importe(v, 85), Ctl<Label>(v, "lblMediaOfertasIncluidas").Text);
+            }
+        }
+
+        [Fact]
+        public void PorcentajeMaximoDeBajaSobreElPbl()
+        {
+            using (var v = NuevaVentana())
+            {
+                Licitadores(v, "100000", 85000, 79000, 90000, 70000);
+                Ctl<RadioButton>(v, "rBBajasPorcienMax").Checked = true;
+                Ctl<TextBox>(v, "tBoxBajasPorcienMax").Text = "20";
+                ConDialogos(() => Pulsar(v, "btnCalcular"));
+
+                Assert.Equal(new[] { "No", "Sí", "No", "Sí" }, Temerarias(v));
+                Assert.Equal(Importe(v, 80000), Ctl<Label>(v, "lblImporteBajaTemeraria").Text);
+                Assert.Contains("20 %", Ctl<TextBox>(v, "tBoxMensaje").Text);
+                Assert.False((bool)((DataTable)Rejilla(v, "dataGridView1").DataSource).Rows[1]["Admitido"]);
+            }
+        }
+
+        [Fact]
+        public void DiferenciaSobreLaMedia()
+        {
+            using (var v = NuevaVentana())
+            {
+                Licitadores(v, "100", 100, 90, 80, 50);
+                Ctl<RadioButton>(v, "rBDiferenciaSobreMedia").Checked = true;
+                Ctl<TextBox>(v, "tBoxDiferenciaSobreMedia").Text = "20";
+                ConDialogos(() => Pulsar(v, "btnCalcular"));
+
+                Assert.Equal(new[] { "No", "No", "No", "Sí" }, Temerarias(v));
+                Assert.Equal(Importe(v, 80), Ctl<Label>(v, "lblMediaTodasOfertas").Text);
+                Assert.Equal(Importe(v, 64), Ctl<Label>(v, "lblImporteBajaTemeraria").Text);
+                Assert.Contains("media", Ctl<TextBox>(v, "tBoxMensaje").Text);
+            }
+        }
+
+        [Fact]
+        public void PorcentajeVacioAvisaYNoMarcaNada()
+        {
+            using (var v = NuevaVentana())
+            {
+                Licitadores(v, "100000", 85000, 70000);
+                Ctl<RadioButton>(v, "rBBajasPorcienMax").Checked = true;
+                var textos = ConDialogos(() => Pulsar(v, "btnCalcular"));
+
+                Assert.Contains(textos, t => t.Contains("porcentaje"));
+                Assert.All(Temerarias(v), t => Assert.Equal("", t));
+            }
+        }
+
+        [Fact]
+        public void OrdenarPoneAdmitidosPrimeroYLuegoPorOferta()
+        {
+            using (var v = NuevaVentana())
+            {
+                Licitadores(v, "100", 90, 80, 70);
+                var tabla = (DataTable)Rejilla(v, "dataGridView1").DataSource;
+                tabla.Rows[1]["Admitido"] = false;
+                Pulsar(v, "btnOrdenar");
+
+                Assert.Equal(new[] { 70m, 90m, 80m }, tabla.Rows.Cast<DataRow>().Select(r => (decimal)r["Oferta"]));
+            }
+        }
+
+        [Fact]
+        public void GraficoUnaColumnaPorLicitadorConSuBaja()
+        {
+            using (var v = NuevaVentana())
+            {
+                Licitadores(v, "100000", 80000, 90000);
+                ConDialogos(() => Pulsar(v, "btnCalcular"));
+                Pulsar(v, "btnGrafico");
+
+                var puntos = Ctl<Chart>(v, "chart1").Series[0].Points;
+                Assert.Equal(new[] { "Licitador 1", "Licitador 2" }, puntos.Select(p => p.XLabel));
+                Assert.Equal(new[] { 20000.0, 10000.0 }, puntos.Select(p => p.YValue));
+            }
+        }
+
+        [Theory]
+        [InlineData(3, 1)]
+        [InlineData(23, 2)]
+        public void InformePdfUnaPaginaHasta23Filas(int licitadores, int paginas)
+        {
+            string ruta = TempArchivo(".pdf");
+            using (var v = NuevaVentana())
+            {
+                Licitadores(v, "100000", Enumerable.Range(0, licitadores).Select(i => 80000m + i * 100).ToArray());
+                ConDialogos(() => Pulsar(v, "btnCalcular"));
+                Pulsar(v, "btnGrafico");
+                ConDialogos(() => Pulsar(v, "btnPdf"), Archivo(ruta));
+
+                using (var pdf = PdfReader.Open(ruta, PdfDocumentOpenMode.Import))
+                {
+                    Assert.Equal(paginas, pdf.PageCount);
+                }
+            }
+            File.Delete(ruta);
+        }
+    }
+}
