@@ -23,15 +23,7 @@ namespace LicitEval
             Button btnCerrar = new Button { Name = "btnCerrar", Text = "Cerrar", Location = new Point(215, 130), DialogResult = DialogResult.OK };
             Controls.Add(btnCerrar);
 
-            Text = "Acerca de LicitEval";
-            Name = "AcercaDe";
-            ClientSize = new Size(300, 165);
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            StartPosition = FormStartPosition.CenterParent;
-            AcceptButton = btnCerrar;
-            CancelButton = btnCerrar;
+            Dialogo.Configurar(this, "AcercaDe", "Acerca de LicitEval", new Size(300, 165), btnCerrar, btnCerrar);
         }
     }
 }

@@ -25,15 +25,7 @@ namespace LicitEval
             Controls.Add(new Label { Text = "Clave de activación:", Location = new Point(15, 50), AutoSize = true });
             Controls.AddRange(new Control[] { tBoxClave, btnActivar, btnCancelar });
 
-            Text = "Activar LicitEval";
-            Name = "ActivacionForm";
-            ClientSize = new Size(340, 125);
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            StartPosition = FormStartPosition.CenterScreen;
-            AcceptButton = btnActivar;
-            CancelButton = btnCancelar;
+            Dialogo.Configurar(this, "ActivacionForm", "Activar LicitEval", new Size(340, 125), btnActivar, btnCancelar);
         }
 
         private void btnActivar_Click(object sender, EventArgs e)

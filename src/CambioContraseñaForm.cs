@@ -28,15 +28,7 @@ namespace LicitEval
             Controls.Add(new Label { Text = "Repita la nueva contraseña:", Location = new Point(15, 80), AutoSize = true });
             Controls.AddRange(new Control[] { tBoxActual, tBoxNueva, tBoxRepetir, btnAceptar, btnCancelar });
 
-            Text = "Cambio de contraseña - " + usuario;
-            Name = "CambioContraseñaForm";
-            ClientSize = new Size(350, 155);
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            StartPosition = FormStartPosition.CenterParent;
-            AcceptButton = btnAceptar;
-            CancelButton = btnCancelar;
+            Dialogo.Configurar(this, "CambioContraseñaForm", "Cambio de contraseña - " + usuario, new Size(350, 155), btnAceptar, btnCancelar);
         }
 
         private void btnAceptar_Click(object sender, EventArgs e)

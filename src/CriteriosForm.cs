@@ -38,14 +38,7 @@ namespace LicitEval
             Controls.Add(new Label { Text = "Fórmula de los criterios automáticos: [Valor], [Max], [Min], [Media] y [Puntos].", Location = new Point(10, 325), AutoSize = true });
             Controls.AddRange(new Control[] { dataGridViewCriterios, btnAceptar, btnCancelar });
 
-            Text = "Criterios de adjudicación";
-            Name = "CriteriosForm";
-            ClientSize = new Size(780, 355);
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            StartPosition = FormStartPosition.CenterParent;
-            CancelButton = btnCancelar;
+            Dialogo.Configurar(this, "CriteriosForm", "Criterios de adjudicación", new Size(780, 355), null, btnCancelar);
         }
 
         private void btnAceptar_Click(object sender, EventArgs e)

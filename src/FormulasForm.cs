@@ -50,14 +50,7 @@ namespace LicitEval
             btnAceptar.Click += btnAceptar_Click;
             Controls.AddRange(new Control[] { tBoxFormula, btnAceptar, btnCancelar });
 
-            Text = "Fórmula proporcionada por usuario";
-            Name = "FormulasForm";
-            ClientSize = new Size(625, 190);
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            StartPosition = FormStartPosition.CenterParent;
-            CancelButton = btnCancelar;
+            Dialogo.Configurar(this, "FormulasForm", "Fórmula proporcionada por usuario", new Size(625, 190), null, btnCancelar);
         }
 
         private Button CrearBoton(string texto, int x, int y, int ancho)

@@ -25,15 +25,7 @@ namespace LicitEval
             Controls.Add(new Label { Text = "Contraseña:", Location = new Point(15, 50), AutoSize = true });
             Controls.AddRange(new Control[] { tBoxUsuario, tBoxContraseña, btnAceptar, btnCancelar });
 
-            Text = "LicitEval - Inicio de sesión";
-            Name = "LoginForm";
-            ClientSize = new Size(310, 125);
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            StartPosition = FormStartPosition.CenterScreen;
-            AcceptButton = btnAceptar;
-            CancelButton = btnCancelar;
+            Dialogo.Configurar(this, "LoginForm", "LicitEval - Inicio de sesión", new Size(310, 125), btnAceptar, btnCancelar);
         }
 
         private void btnAceptar_Click(object sender, EventArgs e)

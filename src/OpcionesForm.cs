@@ -34,15 +34,7 @@ namespace LicitEval
             Controls.Add(new Label { Text = "Nº de decimales:", Location = new Point(15, 50), AutoSize = true });
             Controls.AddRange(new Control[] { tBoxOrganismo, numericDecimales, btnEscudo, lblRutaEscudo, btnAceptar, btnCancelar });
 
-            Text = "Opciones de configuración";
-            Name = "OpcionesForm";
-            ClientSize = new Size(445, 160);
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            StartPosition = FormStartPosition.CenterParent;
-            AcceptButton = btnAceptar;
-            CancelButton = btnCancelar;
+            Dialogo.Configurar(this, "OpcionesForm", "Opciones de configuración", new Size(445, 160), btnAceptar, btnCancelar);
         }
 
         private void btnEscudo_Click(object sender, EventArgs e)

@@ -17,12 +17,13 @@ namespace LicitEval.Tests
 
         private static string Importe(global::LicitEval.LicitEval v, decimal valor) => valor.ToString("N" + v.decimales);
 
+        /// <summary>incluidas &lt; 0: la media de ofertas incluidas no se calcula ("----").</summary>
         [Theory]
-        [InlineData("100000", new double[] { 74000 }, new[] { "Sí" }, 75000, "un solo licitador")]
-        [InlineData("100000", new double[] { 100000, 79000 }, new[] { "No", "Sí" }, 80000, "dos licitadores")]
-        [InlineData("100", new double[] { 80, 90, 120 }, new[] { "No", "No", "No" }, 76.5, "tres licitadores")]
-        [InlineData("100", new double[] { 100, 98, 90, 80, 60 }, new[] { "No", "No", "No", "No", "Sí" }, 69, "cuatro o más")]
-        public void Art85SegunNumeroDeLicitadores(string pbl, double[] ofertas, string[] esperadas, double umbral, string texto)
+        [InlineData("100000", new double[] { 74000 }, new[] { "Sí" }, 75000, -1, "1.")]
+        [InlineData("100000", new double[] { 100000, 79000 }, new[] { "No", "Sí" }, 80000, -1, "2.")]
+        [InlineData("100", new double[] { 80, 90, 120 }, new[] { "No", "No", "No" }, 76.5, 85, "3.")]
+        [InlineData("100", new double[] { 100, 98, 90, 80, 60 }, new[] { "No", "No", "No", "No", "Sí" }, 69, 76.67, "4.")]
+        public void Art85SegunNumeroDeLicitadores(string pbl, double[] ofertas, string[] esperadas, double umbral, double incluidas, string regla)
         {
             using (var v = NuevaVentana())
             {
@@ -32,18 +33,8 @@ namespace LicitEval.Tests
                 Assert.Equal(ofertas.Length.ToString(), Ctl<Label>(v, "lblNumLicitadores").Text);
                 Assert.Equal(esperadas, Temerarias(v));
                 Assert.Equal(Importe(v, (decimal)umbral), Ctl<Label>(v, "lblImporteBajaTemeraria").Text);
-                Assert.Contains(texto.Split(' ').Last(), Ctl<TextBox>(v, "tBoxMensaje").Text);
-            }
-        }
-
-        [Fact]
-        public void TresLicitadoresExcluyeLaMayorDeLaMedia()
-        {
-            using (var v = NuevaVentana())
-            {
-                Licitadores(v, "100", 80, 90, 120);
-                ConDialogos(() => Pulsar(v, "btnCalcular"));
-                Assert.Equal(Importe(v, 85), Ctl<Label>(v, "lblMediaOfertasIncluidas").Text);
+                Assert.Equal(incluidas < 0 ? "----" : Importe(v, (decimal)incluidas), Ctl<Label>(v, "lblMediaOfertasIncluidas").Text);
+                Assert.StartsWith(regla, Ctl<TextBox>(v, "tBoxMensaje").Text);
             }
         }
 
