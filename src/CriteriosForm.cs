@@ -11,7 +11,7 @@ namespace LicitEval
     /// </summary>
     public class CriteriosForm : Form
     {
-        private readonly DataGridView dataGridViewCriterios = new DataGridView { Name = "dataGridViewCriterios", Location = new Point(10, 10), Size = new Size(760, 300) };
+        private readonly DataGridView dataGridViewCriterios = new RejillaDatos { Name = "dataGridViewCriterios", Location = new Point(10, 10), Size = new Size(760, 300) };
 
         public List<Criterio> Criterios { get; } = new List<Criterio>();
 

@@ -61,7 +61,7 @@ namespace LicitEval
             this.tBoxPBL = new TextBox();
             this.tabControl1 = new TabControl();
             this.tabPage1 = new TabPage();
-            this.dataGridView1 = new DataGridView();
+            this.dataGridView1 = new RejillaDatos();
             this.btnCalcular = new Button();
             this.btnOrdenar = new Button();
             this.btnGrafico = new Button();
@@ -90,7 +90,7 @@ namespace LicitEval
             this.tBoxMensaje = new TextBox();
             this.tabPage2 = new TabPage();
             this.btnTrasferirDatos = new Button();
-            this.dataGridView2 = new DataGridView();
+            this.dataGridView2 = new RejillaDatos();
             this.panelTipologia = new Panel();
             this.label10 = new Label();
             this.rBMenorMayor = new RadioButton();
