@@ -111,43 +111,36 @@ namespace LicitEval.Tests
         }
 
         /// <summary>
-        /// Añade licitadores a la tabla de la pestaña 1, como quedan tras escribirlos en la rejilla.
+        /// Escribe los licitadores en la rejilla de la pestaña 1, fila a fila en la fila nueva (*).
         /// </summary>
         public static void Licitadores(global::LicitEval.LicitEval ventana, string pbl, params decimal[] ofertas)
         {
             Ctl<TextBox>(ventana, "tBoxPBL").Text = pbl;
             var rejilla = Rejilla(ventana, "dataGridView1");
-            var tabla = (DataTable)rejilla.DataSource;
-            // En Mono, si la celda actual cae en la fila nueva la rejilla abre una fila pendiente y
-            // deja de mostrar la última fila añadida por código; sin la fila nueva no pasa.
-            rejilla.AllowUserToAddRows = false;
-            for (int i = 0; i < ofertas.Length; i++)
+            // Escribir licitadores válidos no abre ningún aviso.
+            Assert.Empty(ConDialogos(() =>
             {
-                tabla.Rows.Add(i + 1, "B" + (i + 1), "Licitador " + (i + 1), ofertas[i], null, null, null, true);
-            }
-            rejilla.AllowUserToAddRows = true;
-            Application.DoEvents();
-            // Mono no lanza RowsAdded para las filas enlazadas; .NET sí, y ahí cuenta el programa los licitadores.
-            typeof(DataGridView).GetMethod("OnRowsAdded", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(rejilla, new object[] { new DataGridViewRowsAddedEventArgs(0, ofertas.Length) });
+                for (int i = 0; i < ofertas.Length; i++)
+                {
+                    EscribirFila(rejilla, (i + 1).ToString(), "B" + (i + 1), "Licitador " + (i + 1), ofertas[i].ToString());
+                }
+            }));
         }
 
         /// <summary>
-        /// Vuelve a mostrar todas las filas de una rejilla con fila nueva a la que el programa ha
-        /// añadido filas por código (la fila pendiente de Mono, véase Licitadores).
+        /// Escribe una fila como el teclado: cada celda de la fila nueva pasa a ser la actual, se
+        /// edita con su control de edición y se termina la edición antes de ir a la siguiente.
         /// </summary>
-        public static void Resincronizar(DataGridView rejilla)
+        public static void EscribirFila(DataGridView rejilla, params string[] valores)
         {
-            rejilla.AllowUserToAddRows = false;
-            try
+            int fila = rejilla.NewRowIndex;
+            for (int columna = 0; columna < valores.Length; columna++)
             {
-                ((CurrencyManager)rejilla.BindingContext[rejilla.DataSource]).Refresh();
+                rejilla.CurrentCell = rejilla.Rows[fila].Cells[columna];
+                rejilla.BeginEdit(true);
+                rejilla.EditingControl.Text = valores[columna];
+                rejilla.EndEdit();
             }
-            catch (ArgumentOutOfRangeException)
-            {
-                // Mono mueve la celda actual antes de rehacer las filas; las filas quedan rehechas.
-            }
-            rejilla.AllowUserToAddRows = true;
             Application.DoEvents();
         }
 

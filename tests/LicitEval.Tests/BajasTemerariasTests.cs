@@ -78,11 +78,12 @@ namespace LicitEval.Tests
             using (var v = NuevaVentana())
             {
                 Licitadores(v, "100000", 85000, 70000);
+                var antes = Temerarias(v);
                 Ctl<RadioButton>(v, "rBBajasPorcienMax").Checked = true;
                 var textos = ConDialogos(() => Pulsar(v, "btnCalcular"));
 
                 Assert.Contains(textos, t => t.Contains("porcentaje"));
-                Assert.All(Temerarias(v), t => Assert.Equal("", t));
+                Assert.Equal(antes, Temerarias(v));
             }
         }
 
@@ -91,12 +92,12 @@ namespace LicitEval.Tests
         {
             using (var v = NuevaVentana())
             {
-                Licitadores(v, "100", 90, 80, 70);
+                Licitadores(v, "100", 90, 80, 85);
                 var tabla = (DataTable)Rejilla(v, "dataGridView1").DataSource;
                 tabla.Rows[1]["Admitido"] = false;
                 Pulsar(v, "btnOrdenar");
 
-                Assert.Equal(new[] { 70m, 90m, 80m }, tabla.Rows.Cast<DataRow>().Select(r => (decimal)r["Oferta"]));
+                Assert.Equal(new[] { 85m, 90m, 80m }, tabla.Rows.Cast<DataRow>().Select(r => (decimal)r["Oferta"]));
             }
         }
 

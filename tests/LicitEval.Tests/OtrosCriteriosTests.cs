@@ -112,7 +112,6 @@ namespace LicitEval.Tests
                 ((DataTable)Rejilla(v, "dataGridView3").DataSource).Rows[2].Delete();
 
                 Pulsar(v, "btnTrasferirDatos");
-                Resincronizar(Rejilla(v, "dataGridView2"));
                 Ctl<TextBox>(v, "tBoxPuntosPrecio").Text = "60";
                 Ctl<RadioButton>(v, "rBMenorMayor").Checked = true;
                 Ctl<ComboBox>(v, "comboBoxInversa").SelectedItem = "Proporcional puntuación mínima 0 puntos";

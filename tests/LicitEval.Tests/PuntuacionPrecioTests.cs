@@ -19,7 +19,6 @@ namespace LicitEval.Tests
             Licitadores(v, pbl, ofertas);
             ConDialogos(() => Pulsar(v, "btnCalcular"));
             Pulsar(v, "btnTrasferirDatos");
-            Resincronizar(Rejilla(v, "dataGridView2"));
             Ctl<TextBox>(v, "tBoxPuntosPrecio").Text = "60";
             return v;
         }
@@ -129,7 +128,6 @@ namespace LicitEval.Tests
                 var tabla = (DataTable)Rejilla(v, "dataGridView2").DataSource;
                 Assert.Equal(new[] { "2", "1" }, tabla.Rows.Cast<DataRow>().Select(r => r["Nº"].ToString()));
 
-                Resincronizar(Rejilla(v, "dataGridView2"));
                 Pulsar(v, "btnGraficoPuntos");
                 var puntos = Ctl<Chart>(v, "chart2").Series[0].Points;
                 Assert.Equal(new[] { 60.0, 53.33 }, puntos.Select(p => System.Math.Round(p.YValue, 2)));

@@ -36,7 +36,7 @@ namespace LicitEval.Tests
             Ctl<TextBox>(v, "tBoxDescripcion").Text = "Obras de urbanización";
             ConDialogos(() => Pulsar(v, "btnCriterios"), dialogo =>
             {
-                ((DataGridView)Todos(dialogo).First(c => c.Name == "dataGridViewCriterios")).Rows.Add(1, "Juicio de valor", "Memoria", "10", "");
+                EscribirFila((DataGridView)Todos(dialogo).First(c => c.Name == "dataGridViewCriterios"), "1", "Juicio de valor", "Memoria", "10", "");
                 Boton("Aceptar")(dialogo);
             });
             return v;
@@ -66,6 +66,34 @@ namespace LicitEval.Tests
                 Assert.Equal("Obras de urbanización", Ctl<TextBox>(v, "tBoxDescripcion").Text);
                 Assert.Equal("Memoria", Rejilla(v, "dataGridPanelCriterios").Rows[0].Cells["Nombre"].Value);
                 Assert.Equal("Archivo " + Path.GetFileName(ruta), Ctl<ToolStrip>(v, "toolStrip1").Items[0].Text);
+            }
+            File.Delete(ruta);
+        }
+
+        [Fact]
+        public void LicitadoresEscritosSeCuentanSeAbrenYSeTraspasan()
+        {
+            string ruta = TempArchivo(".xml");
+            using (var v = NuevaVentana())
+            {
+                Assert.Equal("0", Ctl<Label>(v, "lblNumLicitadores").Text);
+                Licitadores(v, "100000", 100000, 98000, 90000, 60000);
+
+                var tabla = (DataTable)Rejilla(v, "dataGridView1").DataSource;
+                Assert.Equal(new[] { "1 B1 Licitador 1 100000", "2 B2 Licitador 2 98000", "3 B3 Licitador 3 90000", "4 B4 Licitador 4 60000" },
+                    tabla.Rows.Cast<DataRow>().Select(r => string.Join(" ", r.ItemArray.Take(4))));
+                Assert.Equal("4", Ctl<Label>(v, "lblNumLicitadores").Text);
+
+                ConDialogos(() => Pulsar(v, "btnCalcular"));
+                Pulsar(v, "btnTrasferirDatos");
+                Assert.Equal(3, Rejilla(v, "dataGridView2").Rows.Cast<DataGridViewRow>().Count(r => !r.IsNewRow));
+                ConDialogos(() => Ctl<ToolStripMenuItem>(v, "guardarComoToolStripMenuItem").PerformClick(), Archivo(ruta));
+            }
+
+            using (var v = NuevaVentana())
+            {
+                ConDialogos(() => Ctl<ToolStripMenuItem>(v, "abrirToolStripMenuItem").PerformClick(), Archivo(ruta));
+                Assert.Equal("4", Ctl<Label>(v, "lblNumLicitadores").Text);
             }
             File.Delete(ruta);
         }
