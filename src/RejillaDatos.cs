@@ -8,8 +8,9 @@ namespace LicitEval
     /// <summary>
     /// Rejilla de las tablas en las que se escribe. En .NET es un DataGridView sin más. En Mono
     /// corrige su DataGridView: al entrar en la fila nueva (*) abre una fila pendiente con AddNew que
-    /// descoloca las filas escritas o añadidas por código, y no lanza RowsAdded para las filas
-    /// enlazadas, con el que se cuentan los licitadores.
+    /// descoloca las filas escritas o añadidas por código, no lanza RowsAdded para las filas
+    /// enlazadas, con el que se cuentan los licitadores, y la primera celda de lista que se edita
+    /// le hace perder la celda actual.
     /// </summary>
     public class RejillaDatos : DataGridView
     {
@@ -57,7 +58,7 @@ namespace LicitEval
                 return;
             }
 
-            // La rejilla acaba de suscribirse a la lista: este aviso va detrás de su fila.
+            // La rejilla acaba de suscribirse a la lista: este aviso llega cuando ya ha añadido la fila.
             if (listaEnlazada != null)
             {
                 listaEnlazada.ListChanged -= ListaEnlazada_ListChanged;
