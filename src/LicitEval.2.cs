@@ -296,7 +296,7 @@ namespace LicitEval
 
                     if (dataSet.Tables.Contains("CalculoPuntuacionOtrosCriterios"))
                     {
-                        DataTable dataTable3 = dataSet.Tables["CalculoPuntuacionOtrosCriterios"];
+                        dataTable3 = dataSet.Tables["CalculoPuntuacionOtrosCriterios"];
                         dataGridView3.DataSource = dataTable3;
 
                         // Restaurar los anchos de columna por columnas
@@ -322,7 +322,7 @@ namespace LicitEval
 
                     if (dataSet.Tables.Contains("PuntuacionTotal"))
                     {
-                        DataTable dataTable4 = dataSet.Tables["PuntuacionTotal"];
+                        dataTable4 = dataSet.Tables["PuntuacionTotal"];
                         dataGridView4.DataSource = dataTable4;
                         // Restaurar los anchos de columna por columnas
                         foreach (DataGridViewColumn column in dataGridView4.Columns)

@@ -397,6 +397,7 @@ namespace LicitEval
             dataTable3.Columns.Add("Total JV", typeof(decimal));
 
             // Columns are addressed by name here, so the widths do not depend on column order.
+            dataGridView3.Columns.Clear();
             dataGridView3.DataSource = dataTable3;
             dataGridView3.Columns["Nº"].Width = 40;
             dataGridView3.Columns["NIF"].Width = 90;

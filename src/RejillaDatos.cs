@@ -8,7 +8,8 @@ namespace LicitEval
     /// <summary>
     /// Rejilla de las tablas en las que se escribe. En .NET es un DataGridView sin más. En Mono
     /// corrige su DataGridView: al entrar en la fila nueva (*) abre una fila pendiente con AddNew que
-    /// descoloca las filas escritas o añadidas por código, no lanza RowsAdded para las filas
+    /// descoloca las filas escritas o añadidas por código y, si se entra desde una fila que no es la
+    /// última, vuelve a la última; no lanza RowsAdded para las filas
     /// enlazadas, con el que se cuentan los licitadores, y la primera celda de lista que se edita
     /// le hace perder la celda actual.
     /// </summary>
@@ -39,6 +40,18 @@ namespace LicitEval
             }
             CurrentCell = Rows[e.RowIndex].Cells[e.ColumnIndex];
             BeginEdit(true);
+        }
+
+        protected override bool SetCurrentCellAddressCore(int columnIndex, int rowIndex, bool setAnchorCellAddress, bool validateCurrentCell, bool throughMouseClick)
+        {
+            // Mono lleva la posición de la lista al índice de la fila nueva; la lista la deja en la
+            // última fila y la rejilla vuelve a ella. Puesta antes en la última, la celda actual se
+            // queda en la fila nueva.
+            if (esMono && rowIndex == NewRowIndex && DataSource != null && listaEnlazada != null && listaEnlazada.Count > 0)
+            {
+                listaEnlazada.Position = listaEnlazada.Count - 1;
+            }
+            return base.SetCurrentCellAddressCore(columnIndex, rowIndex, setAnchorCellAddress, validateCurrentCell, throughMouseClick);
         }
 
         protected override void OnUserAddedRow(DataGridViewRowEventArgs e)

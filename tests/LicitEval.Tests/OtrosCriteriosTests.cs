@@ -17,9 +17,10 @@ namespace LicitEval.Tests
         /// Tres licitadores admitidos; los criterios se definen en CriteriosForm: uno automático
         /// "[Puntos] * [Valor] / [Max]" de 20 puntos y uno de juicio de valor de 10.
         /// </summary>
-        private static global::LicitEval.LicitEval VentanaConCriterios()
+        private static global::LicitEval.LicitEval VentanaConCriterios() => ConCriterios(NuevaVentana());
+
+        private static global::LicitEval.LicitEval ConCriterios(global::LicitEval.LicitEval v)
         {
-            var v = NuevaVentana();
             Licitadores(v, "100000", 80000, 90000, 95000);
             ConDialogos(() => Pulsar(v, "btnCalcular"));
             ConDialogos(() => Pulsar(v, "btnCriterios"), dialogo =>
@@ -38,6 +39,25 @@ namespace LicitEval.Tests
             Rejilla(v, "dataGridView3").Rows[fila].Cells[columna].Value = valor;
         }
 
+        /// <summary>Escribe los valores de la pestaña 3, calcula y comprueba los puntos CAF y los totales.</summary>
+        private static void PuntuarYComprobar(global::LicitEval.LicitEval v)
+        {
+            var rejilla = Rejilla(v, "dataGridView3");
+            Escribir(v, 0, "Valor CAF 1", "5");
+            Escribir(v, 1, "Valor CAF 1", "10");
+            Escribir(v, 2, "Valor CAF 1", "2,5");
+            Escribir(v, 0, "Puntuación JV 2", "7");
+            Assert.Empty(ConDialogos(() => Pulsar(v, "btnCalcularPuntuacion")));
+            Totales(rejilla);
+        }
+
+        private static void Totales(DataGridView rejilla)
+        {
+            Assert.Equal(new[] { 10m, 20m, 5m }, rejilla.Rows.Cast<DataGridViewRow>().Select(r => Decimal(r.Cells["Puntuación CAF 1"].Value)));
+            Assert.Equal(new[] { 10m, 20m, 5m }, rejilla.Rows.Cast<DataGridViewRow>().Select(r => Decimal(r.Cells["Total CAF"].Value)));
+            Assert.Equal(new[] { 7m, 0m, 0m }, rejilla.Rows.Cast<DataGridViewRow>().Select(r => Decimal(r.Cells["Total JV"].Value)));
+        }
+
         [Fact]
         public void PuntosCafYTotalesPorLicitador()
         {
@@ -46,16 +66,22 @@ namespace LicitEval.Tests
                 var rejilla = Rejilla(v, "dataGridView3");
                 Assert.True(rejilla.Columns.Contains("Valor CAF 1") && rejilla.Columns.Contains("Puntuación JV 2"));
                 Assert.Equal(2, Rejilla(v, "dataGridPanelCriterios").Rows.Count);
+                PuntuarYComprobar(v);
+            }
+        }
 
-                Escribir(v, 0, "Valor CAF 1", "5");
-                Escribir(v, 1, "Valor CAF 1", "10");
-                Escribir(v, 2, "Valor CAF 1", "2,5");
-                Escribir(v, 0, "Puntuación JV 2", "7");
-                ConDialogos(() => Pulsar(v, "btnCalcularPuntuacion"));
+        [Fact]
+        public void NuevoYLosMismosCriteriosDejanLasColumnasFijas()
+        {
+            using (var v = VentanaConCriterios())
+            {
+                ConDialogos(() => Ctl<ToolStripMenuItem>(v, "toolStripMenuItem1").PerformClick(), Boton("No"));
+                ConCriterios(v);
 
-                Assert.Equal(new[] { 10m, 20m, 5m }, rejilla.Rows.Cast<DataGridViewRow>().Select(r => Decimal(r.Cells["Puntuación CAF 1"].Value)));
-                Assert.Equal(new[] { 10m, 20m, 5m }, rejilla.Rows.Cast<DataGridViewRow>().Select(r => Decimal(r.Cells["Total CAF"].Value)));
-                Assert.Equal(new[] { 7m, 0m, 0m }, rejilla.Rows.Cast<DataGridViewRow>().Select(r => Decimal(r.Cells["Total JV"].Value)));
+                var rejilla = Rejilla(v, "dataGridView3");
+                Assert.Equal(new[] { "Nº", "NIF", "Licitador", "Total CAF", "Total JV", "Valor CAF 1", "Puntuación CAF 1", "Puntuación JV 2" },
+                    rejilla.Columns.Cast<DataGridViewColumn>().Select(c => c.Name));
+                PuntuarYComprobar(v);
             }
         }
 
@@ -150,6 +176,8 @@ namespace LicitEval.Tests
             string ruta = TempArchivo(".xml");
             using (var v = VentanaConCriterios())
             {
+                PuntuarYComprobar(v);
+                ConDialogos(() => Pulsar(v, "btnTrasferirDatos3"));
                 ConDialogos(() => v.GuardarDatosEnXML(ruta));
             }
             using (var v = NuevaVentana())
@@ -163,6 +191,15 @@ namespace LicitEval.Tests
                 var panel = Rejilla(v, "dataGridPanelCriterios");
                 Assert.Equal(2, panel.Rows.Count);
                 Assert.Equal("Memoria técnica", panel.Rows[1].Cells["Nombre"].Value);
+
+                // Traspasar de nuevo conserva las filas abiertas y lo escrito en ellas.
+                Assert.Empty(ConDialogos(() => Pulsar(v, "btnTrasferirDatos2")));
+                var rejilla = Rejilla(v, "dataGridView3");
+                Assert.Equal(new[] { "5", "10", "2,5" }, rejilla.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["Valor CAF 1"].Value.ToString()));
+                Assert.Empty(ConDialogos(() => Pulsar(v, "btnCalcularPuntuacion")));
+                Totales(rejilla);
+                Assert.Empty(ConDialogos(() => Pulsar(v, "btnTrasferirDatos3")));
+                Assert.Equal(3, ((DataTable)Rejilla(v, "dataGridView4").DataSource).Rows.Count);
             }
             File.Delete(ruta);
         }

@@ -74,14 +74,14 @@ namespace LicitEval.Tests
         public void LicitadoresEscritosSeCuentanSeAbrenYSeTraspasan()
         {
             string ruta = TempArchivo(".xml");
+            var escritos = new[] { "1 B1 Licitador 1 100000", "2 B2 Licitador 2 98000", "3 B3 Licitador 3 90000", "4 B4 Licitador 4 60000" };
             using (var v = NuevaVentana())
             {
                 Assert.Equal("0", Ctl<Label>(v, "lblNumLicitadores").Text);
                 Licitadores(v, "100000", 100000, 98000, 90000, 60000);
 
                 var tabla = (DataTable)Rejilla(v, "dataGridView1").DataSource;
-                Assert.Equal(new[] { "1 B1 Licitador 1 100000", "2 B2 Licitador 2 98000", "3 B3 Licitador 3 90000", "4 B4 Licitador 4 60000" },
-                    tabla.Rows.Cast<DataRow>().Select(r => string.Join(" ", r.ItemArray.Take(4))));
+                Assert.Equal(escritos, tabla.Rows.Cast<DataRow>().Select(r => string.Join(" ", r.ItemArray.Take(4))));
                 Assert.Equal("4", Ctl<Label>(v, "lblNumLicitadores").Text);
 
                 ConDialogos(() => Pulsar(v, "btnCalcular"));
@@ -94,6 +94,12 @@ namespace LicitEval.Tests
             {
                 ConDialogos(() => Ctl<ToolStripMenuItem>(v, "abrirToolStripMenuItem").PerformClick(), Archivo(ruta));
                 Assert.Equal("4", Ctl<Label>(v, "lblNumLicitadores").Text);
+
+                // Abierto el archivo, la celda actual está en la fila 1: el quinto se añade, no sustituye al cuarto.
+                Assert.Empty(ConDialogos(() => EscribirFila(Rejilla(v, "dataGridView1"), "5", "B5", "Licitador 5", "95000")));
+                var tabla = (DataTable)Rejilla(v, "dataGridView1").DataSource;
+                Assert.Equal(escritos.Concat(new[] { "5 B5 Licitador 5 95000" }), tabla.Rows.Cast<DataRow>().Select(r => string.Join(" ", r.ItemArray.Take(4))));
+                Assert.Equal("5", Ctl<Label>(v, "lblNumLicitadores").Text);
             }
             File.Delete(ruta);
         }
