@@ -262,6 +262,9 @@ namespace LicitEval
                     // dataGridView4 is not cleared here; its columns change only when a
                     // PuntuacionTotal table replaces its DataSource below.
                     dataGridView2.Columns.Clear();
+                    // En Mono, una rejilla 3 desplazada vuelve a su primera columna solo al mover
+                    // la celda actual; una tabla cargada sin filas no la mueve.
+                    if (dataGridView3.CurrentRow != null) dataGridView3.CurrentCell = dataGridView3.CurrentRow.Cells[0];
                     dataGridView3.Columns.Clear();
                     // Verificar si el XML contiene la tabla "BajasTemerarias"
                     if (dataSet.Tables.Contains("BajasTemerarias"))

@@ -396,6 +396,9 @@ namespace LicitEval
             dataTable3.Columns.Add("Total CAF", typeof(decimal));
             dataTable3.Columns.Add("Total JV", typeof(decimal));
 
+            // En Mono la rejilla solo vuelve a su primera columna al mover la celda actual; sin
+            // esta línea, desplazada a la derecha, pintaría columnas que ya no existen.
+            if (dataGridView3.CurrentRow != null) dataGridView3.CurrentCell = dataGridView3.CurrentRow.Cells[0];
             // Columns are addressed by name here, so the widths do not depend on column order.
             dataGridView3.Columns.Clear();
             dataGridView3.DataSource = dataTable3;

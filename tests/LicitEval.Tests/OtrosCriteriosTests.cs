@@ -70,18 +70,64 @@ namespace LicitEval.Tests
             }
         }
 
+        /// <summary>Lleva la celda actual por la fila 0 hasta la última columna, como el tabulador.</summary>
+        private static void HastaLaUltimaColumna(DataGridView rejilla)
+        {
+            foreach (DataGridViewColumn columna in rejilla.Columns)
+            {
+                rejilla.CurrentCell = rejilla.Rows[0].Cells[columna.Index];
+            }
+        }
+
         [Fact]
         public void NuevoYLosMismosCriteriosDejanLasColumnasFijas()
         {
-            using (var v = VentanaConCriterios())
+            // Archivo guardado con la pestaña 3 vacía: tres licitadores y Calcular.
+            string ruta = TempArchivo(".xml");
+            using (var v = NuevaVentana())
             {
-                ConDialogos(() => Ctl<ToolStripMenuItem>(v, "toolStripMenuItem1").PerformClick(), Boton("No"));
-                ConCriterios(v);
+                Licitadores(v, "100000", 80000, 90000, 95000);
+                ConDialogos(() => Pulsar(v, "btnCalcular"));
+                ConDialogos(() => v.GuardarDatosEnXML(ruta));
+            }
 
-                var rejilla = Rejilla(v, "dataGridView3");
-                Assert.Equal(new[] { "Nº", "NIF", "Licitador", "Total CAF", "Total JV", "Valor CAF 1", "Puntuación CAF 1", "Puntuación JV 2" },
-                    rejilla.Columns.Cast<DataGridViewColumn>().Select(c => c.Name));
-                PuntuarYComprobar(v);
+            var fallos = new List<System.Exception>();
+            System.Threading.ThreadExceptionEventHandler anotar = (s, e) => fallos.Add(e.Exception);
+            Application.ThreadException += anotar;
+            try
+            {
+                using (var v = NuevaVentana())
+                {
+                    // Como el usuario, que llega a Criterios… desde la pestaña 3.
+                    Ctl<TabControl>(v, "tabControl1").SelectedIndex = 2;
+                    Application.DoEvents();
+                    ConCriterios(v);
+                    var rejilla = Rejilla(v, "dataGridView3");
+
+                    // Nuevo con la rejilla 3 desplazada hasta su última columna.
+                    HastaLaUltimaColumna(rejilla);
+                    ConDialogos(() => Ctl<ToolStripMenuItem>(v, "toolStripMenuItem1").PerformClick(), Boton("No"));
+                    rejilla.Refresh();
+                    Assert.Empty(fallos);
+                    Assert.Equal(5, rejilla.Columns.Count);
+
+                    ConCriterios(v);
+                    Assert.Equal(new[] { "Nº", "NIF", "Licitador", "Total CAF", "Total JV", "Valor CAF 1", "Puntuación CAF 1", "Puntuación JV 2" },
+                        rejilla.Columns.Cast<DataGridViewColumn>().Select(c => c.Name));
+                    PuntuarYComprobar(v);
+
+                    // Abrir, desde la rejilla 3 desplazada, el archivo con la pestaña 3 vacía.
+                    HastaLaUltimaColumna(rejilla);
+                    ConDialogos(() => v.CargarDatosDesdeXML(ruta));
+                    rejilla.Refresh();
+                    Assert.Empty(fallos);
+                    Assert.Equal(5, rejilla.Columns.Count);
+                }
+            }
+            finally
+            {
+                Application.ThreadException -= anotar;
+                File.Delete(ruta);
             }
         }
 
