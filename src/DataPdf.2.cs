@@ -569,6 +569,7 @@ namespace LicitEval
             {
                 // Guardar el chart como PNG
                 chart.SaveImage(ms, ChartImageFormat.Png);
+                ms.Position = 0; // Leer la imagen desde el principio
 
                 // Usar la imagen como fuente en el PDF
                 var img = XImage.FromStream(ms);

@@ -598,6 +598,7 @@ namespace LicitEval
 
                 // Guardar la imagen del gráfico en el stream
                 chart.SaveImage(chartStream, ChartImageFormat.Png);
+                chartStream.Position = 0; // Leer la imagen desde el principio
 
                 // Cargar la imagen del gráfico en el PDF
                 XImage chartImage = XImage.FromStream(chartStream);

@@ -447,9 +447,8 @@ namespace LicitEval
             textFormatter.DrawString(datoslblTextosTipoFormula, font10, XBrushes.Black, new XRect(130, baseY, 270, pdfPage.Height.Point), XStringFormats.TopLeft);
 
             baseY += 15;
-            // The formula text is allotted 110 points. Anything longer can run past the lower
-            // rule, because the rect height here is baseY + 110, not 110.
-            textFormatter.DrawString(datoslblTextosFormulas, font7, XBrushes.Black, new XRect(35, baseY, pdfPage.Width.Point, baseY + 110), XStringFormats.TopLeft);
+            // The formula text is allotted 110 points, down to the lower rule.
+            textFormatter.DrawString(datoslblTextosFormulas, font7, XBrushes.Black, new XRect(35, baseY, pdfPage.Width.Point, 110), XStringFormats.TopLeft);
 
             // Dibujar línea en la página
             graph.DrawLine(pen, new XPoint(35, startY), new XPoint(565, startY));
@@ -470,6 +469,7 @@ namespace LicitEval
             {
                 // Guardar el gráfico como imagen PNG en un stream de memoria
                 chart.SaveImage(g, ChartImageFormat.Png);
+                g.Position = 0; // Leer la imagen desde el principio
 
                 // Crear una imagen XImage desde el stream
                 XImage chartXImage = XImage.FromStream(g);

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Windows.Forms;
 
 namespace LicitEval
 {
@@ -77,13 +78,12 @@ namespace LicitEval
         }
 
         /// <summary>
-        /// Overwrites the whole file with a single line, so the decimals line is lost and reads
-        /// fall back to 2.
+        /// Rewrites the file with the new body name and keeps the stored decimals count.
         /// </summary>
         public static void GuardarOrganismo(string nuevoOrganismo)
         {
-            // Escribir los datos en el archivo
-            File.WriteAllText(filePath, nuevoOrganismo);
+            // Escribir los datos en el archivo, con el número de decimales que ya tenía
+            GuardarConfiguracion(nuevoOrganismo, ObtenerNumeroDecimales());
         }
 
         public static void GuardarConfiguracion(string nuevoOrganismo, int numeroDecimales) // numeroDecimales
@@ -98,7 +98,8 @@ namespace LicitEval
             }
             catch (Exception ex)
             {
-                Console.WriteLine("Error al guardar el archivo: " + ex.Message);
+                // Se avisa al usuario: la configuración no se ha guardado
+                MessageBox.Show("Error al guardar el archivo: " + ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
     }

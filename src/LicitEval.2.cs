@@ -10,18 +10,20 @@ namespace LicitEval
 {
     public partial class LicitEval : Form
     {
-        public void GuardarDatosEnXML(string filePath)
+        /// <summary>
+        /// Devuelve true solo si el archivo se ha escrito; false si se cancela el diálogo o falla.
+        /// </summary>
+        public bool GuardarDatosEnXML(string filePath)
         {
             try
             {
                 // Si no hay filePath asignado, intentar guardar como
                 if (string.IsNullOrEmpty(filePath))
                 {
-                    // With no path, the save-as dialog sets the filePath field and calls this
+                    // With no path, the save-as dialog sets the rutaArchivo field and calls this
                     // method again with a non-empty path. Cancelling the dialog leaves FileName
-                    // empty, so nothing is saved and no message is shown.
-                    guardarComoArchivo();
-                    return;
+                    // empty, so nothing is saved, no message is shown and false is returned.
+                    return guardarComoArchivo();
                 }
 
                 // DataSet para almacenar datos
@@ -108,6 +110,7 @@ namespace LicitEval
 
                 // Guardar los TextBox y los ComboBox
                 if (!string.IsNullOrEmpty(tBoxPBL.Text) ||
+                    !string.IsNullOrEmpty(tBoxPuntosTotal.Text) ||
                     !string.IsNullOrEmpty(tBoxExpediente.Text) ||
                     !string.IsNullOrEmpty(tBoxDescripcion.Text) ||
                     !string.IsNullOrEmpty(tBoxPuntosPrecio.Text))
@@ -136,9 +139,6 @@ namespace LicitEval
 
                     DataRow rowTextBoxes = dtTextBoxes.NewRow();
                     rowTextBoxes["PBL"] = tBoxPBL.Text;
-                    // "Puntos total" is saved with the other fields but does not count in the
-                    // check above. If only this box has text, the whole TextBoxData table is left
-                    // out.
                     rowTextBoxes["Puntos total"] = tBoxPuntosTotal.Text;
                     rowTextBoxes["Expediente"] = tBoxExpediente.Text;
                     rowTextBoxes["Descripcion"] = tBoxDescripcion.Text;
@@ -182,14 +182,16 @@ namespace LicitEval
                 // The label is updated only after a successful write; a failed save leaves it
                 // showing the previous file.
                 toolStripLabelArchivo.Text = "Archivo " + Path.GetFileName(filePath);
+                return true;
             }
             catch (Exception ex)
             {
                 MessageBox.Show("Error al guardar los datos en XML: " + ex.Message);
+                return false;
             }
         }
 
-        private void guardarComoArchivo()
+        private bool guardarComoArchivo()
         {
             // Crear un cuadro de dialogo
             SaveFileDialog saveFileDialog = new SaveFileDialog();
@@ -203,11 +205,12 @@ namespace LicitEval
             if (saveFileDialog.FileName != "")
             {
                 // Almacenar la ruta del archivo
-                filePath = saveFileDialog.FileName;
+                rutaArchivo = saveFileDialog.FileName;
 
                 // Utiliza el método existente para guardar los datos
-                GuardarDatosEnXML(filePath);
+                return GuardarDatosEnXML(rutaArchivo);
             }
+            return false;
         }
 
         /// <summary>
@@ -504,18 +507,18 @@ namespace LicitEval
         /// <summary>
         /// Marks each offer as abnormally low and sets Admitido, using a different rule depending
         /// on the bidder count read from lblNumLicitadores. Any exception, including an unparsable
-        /// count, an empty or unparsable offer, no offers at all (Average throws), or a PBL of zero
-        /// (division by zero), ends up in the catch, which shows the missing-offer warning.
+        /// count, an empty or unparsable offer or no offers at all (Average throws), ends up in the
+        /// catch, which shows the missing-offer warning.
         /// </summary>
         private void DetectarOfertasAnormalmenteBajasNormal()
         {
             try
             {
                 // Obtener el Presupuesto de Licitación desde tBoxPBL
-                if (!decimal.TryParse(tBoxPBL.Text, out decimal presupuestoLicitacion))
+                if (!decimal.TryParse(tBoxPBL.Text, out decimal presupuestoLicitacion) || presupuestoLicitacion == 0)
                 {
-                    // If the PBL is not a number, the method returns silently and leaves the flags
-                    // and labels unchanged.
+                    // If the PBL is not a number, or is zero, the method returns silently and
+                    // leaves the flags and labels unchanged; Calcular has already asked for it.
                     return;
                 }
 
@@ -871,7 +874,7 @@ namespace LicitEval
         /// </summary>
         private void DetectarOfertasPorPorcentaje(TextBox tBoxPorcentaje, bool sobreMedia)
         {
-            if (!decimal.TryParse(tBoxPBL.Text, out decimal presupuestoLicitacion) ||
+            if (!decimal.TryParse(tBoxPBL.Text, out decimal presupuestoLicitacion) || presupuestoLicitacion == 0 ||
                 !decimal.TryParse(tBoxPorcentaje.Text, out decimal porcentaje))
             {
                 MessageBox.Show("Debe introducir el PBL y el porcentaje del método elegido.", "Atención", MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -979,9 +982,8 @@ namespace LicitEval
 
         private void abrirToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            // This path loads through Metodos and receives only grid 1 and three text boxes, so it
-            // does not restore the other grids, fields or criteria that CargarDatosDesdeXML
-            // handles.
+            // Metodos only asks for the file; CargarDatosDesdeXML then restores the four grids, the
+            // fields and the criteria.
             Metodos.AbrirArchivoXML(dataGridView1, tBoxPBL, tBoxExpediente, tBoxDescripcion, toolStripLabelArchivo);
         }
 
@@ -1008,8 +1010,8 @@ namespace LicitEval
 
                 if (result == DialogResult.Yes)
                 {
-                    // Guardar los cambios
-                    GuardarDatosEnXML(filePath);
+                    // Guardar los cambios; si no se guardan, no se limpian los datos
+                    if (!GuardarDatosEnXML(rutaArchivo)) return;
                 }
                 else if (result == DialogResult.Cancel)
                 {
@@ -1028,8 +1030,8 @@ namespace LicitEval
         }
 
         /// <summary>
-        /// "No" and "Yes" both let the form close. A save that fails is reported inside
-        /// GuardarDatosEnXML and does not stop the close; only "Cancel" does.
+        /// "No" lets the form close, and "Yes" only once the data are saved. A save that is
+        /// cancelled or fails (reported inside GuardarDatosEnXML) stops the close, as "Cancel" does.
         /// </summary>
         private void LicitEval_FormClosing(object sender, FormClosingEventArgs e)
         {
@@ -1044,8 +1046,8 @@ namespace LicitEval
 
                 if (result == DialogResult.Yes)
                 {
-                    // Guardar los cambios
-                    GuardarDatosEnXML(filePath);
+                    // Guardar los cambios; si no se guardan, no se cierra
+                    e.Cancel = !GuardarDatosEnXML(rutaArchivo);
                 }
                 else if (result == DialogResult.Cancel)
                 {
@@ -1059,8 +1061,7 @@ namespace LicitEval
         }
 
         /// <summary>
-        /// Uses rutaArchivo, which is separate from the filePath field used by the New and closing
-        /// prompts, so saving here does not set the path those prompts save to.
+        /// Uses rutaArchivo, the same path that the New and closing prompts save to.
         /// </summary>
         private void GuardarArchivoXML()
         {

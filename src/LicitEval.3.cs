@@ -18,9 +18,9 @@ namespace LicitEval
         {
             // The base tender price is parsed with the current culture, so in a comma-decimal
             // culture the text must use a comma; the KeyPress handler below turns a typed dot into
-            // a comma for this reason. If the text does not parse, no row is touched and the
-            // message is shown once.
-            if (decimal.TryParse(tBoxPBL.Text, out decimal precioBaseLicitacion))
+            // a comma for this reason. If the text does not parse, or is zero, no row is touched
+            // and the message is shown once.
+            if (decimal.TryParse(tBoxPBL.Text, out decimal precioBaseLicitacion) && precioBaseLicitacion != 0)
             {
                 foreach (DataGridViewRow row in dataGridView1.Rows)
                 {
@@ -278,8 +278,8 @@ namespace LicitEval
         private void dataGridView1_EditingControlShowing(object sender, DataGridViewEditingControlShowingEventArgs e)
         {
             // The editing control is reused between cells. It is removed before being added again
-            // so that the handler is attached only once. Once attached, it stays attached even
-            // when the control later edits another column.
+            // so that the handler is attached only once, and removed when the control edits
+            // another column.
             if (dataGridView1.CurrentCell.ColumnIndex == dataGridView1.Columns["Oferta"].Index) // Cambia a la columna deseada
             {
                 if (e.Control is DataGridViewTextBoxEditingControl textBox)
@@ -289,6 +289,11 @@ namespace LicitEval
                     // Suscribir el evento para personalizar el comportamiento
                     textBox.KeyPress += DataGridViewTextBox_KeyPress;
                 }
+            }
+            else if (e.Control is DataGridViewTextBoxEditingControl otroTextBox)
+            {
+                // En las demás columnas el punto se queda como punto
+                otroTextBox.KeyPress -= DataGridViewTextBox_KeyPress;
             }
         }
 
@@ -432,7 +437,7 @@ namespace LicitEval
 
                     // Ordenar por admitido primero y luego por la columna Oferta de menor a mayor
                     var orderedRows = rows
-                        .OrderByDescending(row => (bool)row[dataGridView1.Columns["Admitido"].Index]) // Admitido true primero
+                        .OrderByDescending(row => (row[dataGridView1.Columns["Admitido"].Index] as bool?) == true) // Admitido true primero
                         .ThenBy(row =>
                             row[dataGridView1.Columns["Oferta"].Index] != DBNull.Value
                             ? (decimal)row[dataGridView1.Columns["Oferta"].Index]
@@ -603,8 +608,10 @@ namespace LicitEval
 
         private void acercaDeToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            AcercaDe ventanaDeInfo = new AcercaDe();
-            ventanaDeInfo.ShowDialog();  // Mostrar la ventana como cuadro de diálogo
+            using (AcercaDe ventanaDeInfo = new AcercaDe())
+            {
+                ventanaDeInfo.ShowDialog();  // Mostrar la ventana como cuadro de diálogo
+            }
         }
 
         private void calcularToolStripMenuItem_Click(object sender, EventArgs e)
@@ -817,6 +824,11 @@ namespace LicitEval
                     textBox.KeyPress += DataGridViewTextBox_KeyPress;
                 }
             }
+            else if (e.Control is DataGridViewTextBoxEditingControl otroTextBox)
+            {
+                // En las demás columnas el punto se queda como punto
+                otroTextBox.KeyPress -= DataGridViewTextBox_KeyPress;
+            }
         }
 
         private void dataGridView2_CellPainting(object sender, DataGridViewCellPaintingEventArgs e)
@@ -865,7 +877,8 @@ namespace LicitEval
         }
         private void CalcularBajasAltas()
         {
-            if (decimal.TryParse(tBoxPBL.Text, out decimal precioBaseLicitacion))
+            // Un PBL de cero no vale: se pide como si estuviera vacío.
+            if (decimal.TryParse(tBoxPBL.Text, out decimal precioBaseLicitacion) && precioBaseLicitacion != 0)
             {
                 foreach (DataGridViewRow row in dataGridView2.Rows)
                 {
@@ -881,7 +894,6 @@ namespace LicitEval
                         if (oferta <= precioBaseLicitacion)
                         {
                             decimal diferencia = precioBaseLicitacion - oferta;
-                            // A base price of zero throws DivideByZeroException here as well.
                             decimal porcientoDiferencia = (diferencia / precioBaseLicitacion) * 100;
 
                             row.Cells["Baja"].Value = diferencia.ToString();

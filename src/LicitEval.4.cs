@@ -30,6 +30,10 @@ namespace LicitEval
 
 
         #region Calcular Oferta Más Ventajosa
+        // La oferta más ventajosa sin redondear, para las fórmulas; la etiqueta solo la muestra
+        // con los decimales configurados. Null si no hay ninguna oferta válida.
+        private decimal? ofertaMasVentajosaSinRedondear;
+
         private void CalcularOfertaMasBarata()
         {
             // MaxValue is a sentinel meaning no valid offer yet. The label check below relies on
@@ -52,6 +56,8 @@ namespace LicitEval
                     }
                 }
             }
+
+            ofertaMasVentajosaSinRedondear = ofertaMasBarata != Decimal.MaxValue ? ofertaMasBarata : (decimal?)null;
 
             // Mostrar el resultado o un mensaje si no se encontró ninguna oferta válida
             if (ofertaMasBarata != Decimal.MaxValue)
@@ -87,6 +93,8 @@ namespace LicitEval
                 }
             }
 
+            ofertaMasVentajosaSinRedondear = ofertaMasCara != Decimal.MinValue ? ofertaMasCara : (decimal?)null;
+
             // Mostrar el resultado o un mensaje si no se encontró ninguna oferta válida
             if (ofertaMasCara != Decimal.MinValue)
             {
@@ -121,7 +129,7 @@ namespace LicitEval
             if (decimal.TryParse(tBoxPuntosPrecio.Text, out decimal puntos))
             {
                 // Convertir la oferta más ventajosa a decimal
-                if (decimal.TryParse(lblOfertaMasVentajosa.Text, out decimal ofertaMasVentajosa))
+                if (ofertaMasVentajosaSinRedondear is decimal ofertaMasVentajosa)
                 {
                     // Iterar sobre las filas del DataGridView para calcular la puntuación para cada licitador
                     foreach (DataGridViewRow fila in dataGridView2.Rows)
@@ -155,7 +163,7 @@ namespace LicitEval
         {
             // Intentar obtener los valores de los TextBox
             if (decimal.TryParse(tBoxPuntosPrecio.Text, out decimal puntos) &&
-                decimal.TryParse(lblOfertaMasVentajosa.Text, out decimal ofertaMasVentajosa) &&
+                ofertaMasVentajosaSinRedondear is decimal ofertaMasVentajosa &&
                 decimal.TryParse(tBoxPBL.Text, out decimal pbl))
             {
                 // Recorrer cada fila del DataGridView
@@ -265,8 +273,8 @@ namespace LicitEval
                     {
                         decimal bajaLicitador = Convert.ToDecimal(fila.Cells["Baja"].Value);
 
-                        // Calcular la puntuación para el licitador
-                        decimal puntuacion = puntos * (bajaLicitador / sumaBajas);
+                        // Calcular la puntuación para el licitador; si nadie tiene baja, no hay puntos que repartir
+                        decimal puntuacion = sumaBajas == 0 ? 0 : puntos * (bajaLicitador / sumaBajas);
                         // Only this formula rounds the stored score to two decimals. The other
                         // formulas store the full decimal text.
                         fila.Cells["Puntuación"].Value = puntuacion.ToString("0.00");
@@ -344,14 +352,14 @@ namespace LicitEval
 
         /// <summary>
         /// Here the tbPuntuacionMinima field is read as K, the maximum coefficient. Each baja is
-        /// divided by PBL, so a PBL of 0 throws.
+        /// divided by PBL, so a K or a PBL of 0 is refused with the message.
         /// </summary>
         private void CalcularPuntosPrecioValorK()
         {
             // Intentar obtener los valores de los TextBox
             if (decimal.TryParse(tBoxPuntosPrecio.Text, out decimal puntos) &&
-                decimal.TryParse(tbPuntuacionMinima.Text, out decimal puntuacionMaxima) && // puntuacionMaxima
-                decimal.TryParse(tBoxPBL.Text, out decimal pbl))
+                decimal.TryParse(tbPuntuacionMinima.Text, out decimal puntuacionMaxima) && puntuacionMaxima != 0 && // puntuacionMaxima
+                decimal.TryParse(tBoxPBL.Text, out decimal pbl) && pbl != 0)
             {
                 // Buscar la baja máxima entre todos los licitadores en porcentaje directo
                 decimal bajaMaxima = Decimal.MinValue;  // Inicializamos con el menor valor posible para buscar la baja mayor
@@ -470,7 +478,7 @@ namespace LicitEval
             if (decimal.TryParse(tBoxPuntosPrecio.Text, out decimal puntos))
             {
                 // Convertir la oferta más ventajosa a decimal
-                if (decimal.TryParse(lblOfertaMasVentajosa.Text, out decimal ofertaMasVentajosa))
+                if (ofertaMasVentajosaSinRedondear is decimal ofertaMasVentajosa)
                 {
                     // Iterar sobre las filas del DataGridView para calcular la puntuación para cada licitador
                     foreach (DataGridViewRow fila in dataGridView2.Rows)
@@ -502,7 +510,7 @@ namespace LicitEval
         {
             // Intentar obtener los valores de los TextBox
             if (decimal.TryParse(tBoxPuntosPrecio.Text, out decimal puntos) &&
-                decimal.TryParse(lblOfertaMasVentajosa.Text, out decimal ofertaMasVentajosa) &&
+                ofertaMasVentajosaSinRedondear is decimal ofertaMasVentajosa &&
                 decimal.TryParse(tBoxPBL.Text, out decimal pbl))
             {
                 // Recorrer cada fila del DataGridView
@@ -515,9 +523,14 @@ namespace LicitEval
 
                         // Aplicar la fórmula para calcular la puntuación
                         decimal puntuacion;
-                        // An offer equal to PBL scores 0 without dividing. If the best offer
-                        // equals PBL, any other offer makes the division below throw.
-                        if (ofertaLicitador == pbl)
+                        // When the best offer equals PBL, the divisor would be zero, so every
+                        // bidder gets full points, as in the inverse formula. Otherwise an offer
+                        // equal to PBL scores 0 without dividing.
+                        if (ofertaMasVentajosa == pbl)
+                        {
+                            puntuacion = puntos;
+                        }
+                        else if (ofertaLicitador == pbl)
                         {
                             puntuacion = 0;
                         }
@@ -568,7 +581,9 @@ namespace LicitEval
                         decimal ofertaLicitador = Convert.ToDecimal(fila.Cells["Oferta"].Value);
 
                         decimal puntuacion;
-                        if (ofertaLicitador == pbl)
+                        // If the highest offer equals PBL the divisor would be zero: everyone gets
+                        // the minimum, as in the inverse formula when the highest baja is 0.
+                        if (ofertaLicitador == pbl || ofertaMaxima == pbl)
                         {
                             puntuacion = puntuacionMinima;
                         }
@@ -874,8 +889,8 @@ namespace LicitEval
         #region botones
         private void btnCalcularPuntos_Click(object sender, EventArgs e)
         {
-            // Must run before scoring, because most formulas read the best offer back from
-            // lblOfertaMasVentajosa.
+            // Must run before scoring, because most formulas read the best offer that it
+            // finds.
             ActualizarResultadoOfertaMasVentajosa();
 
             EjecutarCalculoDePuntos();

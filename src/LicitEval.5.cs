@@ -175,7 +175,7 @@ namespace LicitEval
         private decimal ObtenerOfertaMasAltaPrecio()
         {
             // Starting at decimal.MinValue lets the first parsed offer replace it, even a negative
-            // one.
+            // one; with no parsed offer the result is 0, so the sentinel never reaches a formula.
             decimal maxOfertaPrecio = decimal.MinValue;
             foreach (DataGridViewRow row in dataGridView2.Rows)
             {
@@ -190,12 +190,13 @@ namespace LicitEval
                     }
                 }
             }
-            return maxOfertaPrecio;
+            return maxOfertaPrecio != decimal.MinValue ? maxOfertaPrecio : 0;
         }
 
         private decimal ObtenerOfertaMasBajaPrecio()
         {
-            // Starting at decimal.MaxValue lets the first parsed offer replace it.
+            // Starting at decimal.MaxValue lets the first parsed offer replace it; with no parsed
+            // offer the result is 0, as for the bajas.
             decimal minOfertaPrecio = decimal.MaxValue;
             foreach (DataGridViewRow row in dataGridView2.Rows)
             {
@@ -210,7 +211,7 @@ namespace LicitEval
                     }
                 }
             }
-            return minOfertaPrecio;
+            return minOfertaPrecio != decimal.MaxValue ? minOfertaPrecio : 0;
         }
 
         private decimal ObtenerMediaBajaPrecio()

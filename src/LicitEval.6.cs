@@ -275,7 +275,8 @@ namespace LicitEval
 
             try
             {
-                var licitEvalForm = new LicitEval();
+                // Se guardan los datos de la ventana abierta, como en AbrirArchivoXML.
+                LicitEval licitEvalForm = (LicitEval)Application.OpenForms["LicitEval"];
                 licitEvalForm.GuardarDatosEnXML(filePath);
                 return "Archivo guardado en: " + filePath;
             }

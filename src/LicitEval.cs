@@ -698,9 +698,9 @@ namespace LicitEval
                 {
                     foreach (DataRow row in dataTable.Rows)
                     {
-                        // Only rows whose Admitido box is checked are copied. A DBNull value makes
-                        // Field<bool> throw, and the catch below reports it.
-                        if (row.Field<bool>("Admitido"))
+                        // Only rows whose Admitido box is checked are copied; an empty box counts
+                        // as not admitted.
+                        if (row.Field<bool?>("Admitido") == true)
                         {
                             // Copia los datos en dataTable2
                             DataRow newRow = dataTable2.NewRow();
@@ -760,9 +760,8 @@ namespace LicitEval
                 var dataTable = dataGridView1.DataSource as DataTable;
                 if (dataTable != null) {
                     foreach (DataRow row in dataTable.Rows) {
-                        // Field<bool> throws if Admitido holds DBNull. That lands in the catch
-                        // below and stops the transfer at that row.
-                        if (row.Field<bool>("Admitido")) {
+                        // An empty Admitido box counts as not admitted.
+                        if (row.Field<bool?>("Admitido") == true) {
                             bool filaExiste = false;
                             foreach (DataGridViewRow gridRow in dataGridView3.Rows) {
                                 // Match on the text of Nº rather than the typed value, so an int
@@ -831,7 +830,7 @@ namespace LicitEval
                 var dataTable = dataGridView1.DataSource as DataTable;
                 if (dataTable != null) {
                     foreach (DataRow row in dataTable.Rows) {
-                        if (row.Field<bool>("Admitido")) {
+                        if (row.Field<bool?>("Admitido") == true) {
                             bool filaExiste = false;
                             foreach (DataGridViewRow gridRow in dataGridView4.Rows) {
                                 // Same duplicate check as in CopiarDatosFiltrados2, keyed on the

@@ -88,6 +88,49 @@ namespace LicitEval.Tests
         }
 
         [Fact]
+        public void PblCeroSePideSinDividir()
+        {
+            using (var v = NuevaVentana())
+            {
+                Licitadores(v, "100000", 80000, 90000);
+                Ctl<TextBox>(v, "tBoxPBL").Text = "0";
+                var textos = ConDialogos(() =>
+                {
+                    Pulsar(v, "btnCalcular");
+                    EscribirFila(Rejilla(v, "dataGridView1"), "3", "B3", "Licitador 3", "95000");
+                });
+
+                Assert.NotEmpty(textos);
+                Assert.All(textos, t => Assert.Contains("Introduce el Precio Base de Licitación", t));
+            }
+        }
+
+        [Fact]
+        public void LicitadorSinAdmitidoNoSeTraspasaNiImpideOrdenar()
+        {
+            using (var v = NuevaVentana())
+            {
+                Licitadores(v, "100000", 90000, 80000);
+                // Un tercero escrito sin oferta: su casilla Admitido queda vacía.
+                EscribirFila(Rejilla(v, "dataGridView1"), "3", "B3", "Licitador 3");
+                Assert.Empty(ConDialogos(() =>
+                {
+                    Pulsar(v, "btnOrdenar");
+                    Pulsar(v, "btnTrasferirDatos");
+                    Pulsar(v, "btnTrasferirDatos2");
+                    Pulsar(v, "btnTrasferirDatos3");
+                }));
+
+                var tabla = (DataTable)Rejilla(v, "dataGridView1").DataSource;
+                Assert.Equal(new object[] { 80000m, 90000m, System.DBNull.Value }, tabla.Rows.Cast<DataRow>().Select(r => r["Oferta"]));
+                foreach (string rejilla in new[] { "dataGridView2", "dataGridView3", "dataGridView4" })
+                {
+                    Assert.Equal(new[] { "1", "2" }, ((DataTable)Rejilla(v, rejilla).DataSource).Rows.Cast<DataRow>().Select(r => r["Nº"].ToString()).OrderBy(n => n));
+                }
+            }
+        }
+
+        [Fact]
         public void OrdenarPoneAdmitidosPrimeroYLuegoPorOferta()
         {
             using (var v = NuevaVentana())

@@ -66,6 +66,48 @@ namespace LicitEval.Tests
             }
         }
 
+        /// <summary>Casos en que el divisor de la fórmula sería cero.</summary>
+        [Theory]
+        [InlineData(true, new double[] { 100, 100 }, "Proporcional reparto puntos", "", 0, 0)]
+        [InlineData(false, new double[] { 90, 100 }, "Proporcional puntuación mínima al tipo", "", 60, 60)]
+        [InlineData(false, new double[] { 90, 100 }, "Proporcional puntuación mínima determinada", "10", 10, 10)]
+        public void FormulasSinDivisor(bool menorMayor, double[] ofertas, string formula, string minimo, double esperado1, double esperado2)
+        {
+            using (var v = VentanaConPestana2("100", ofertas.Select(o => (decimal)o).ToArray()))
+            {
+                Calcular(v, menorMayor, formula, minimo);
+                Assert.Equal(new[] { (decimal)esperado1, (decimal)esperado2 }, new[] { Puntos(v, 1), Puntos(v, 2) });
+            }
+        }
+
+        [Fact]
+        public void KOPblCeroSeAvisan()
+        {
+            using (var v = VentanaConPestana2("100000", 80000, 90000))
+            {
+                Ctl<RadioButton>(v, "rBMenorMayor").Checked = true;
+                Ctl<ComboBox>(v, "comboBoxInversa").SelectedItem = "Proporcional determinada por valor K";
+                Ctl<TextBox>(v, "tbPuntuacionMinima").Text = "0";
+                Assert.Contains(ConDialogos(() => Pulsar(v, "btnCalcularPuntos")), t => t.Contains("Introduce valores válidos en PBL, Puntuación Máxima y K"));
+
+                Ctl<ComboBox>(v, "comboBoxInversa").SelectedItem = "Proporcional regla de tres simple";
+                Ctl<TextBox>(v, "tBoxPBL").Text = "0";
+                Assert.Contains(ConDialogos(() => Pulsar(v, "btnCalcularPuntos")), t => t.Contains("Introduce el Precio Base de Licitación"));
+            }
+        }
+
+        [Fact]
+        public void OfertaMasVentajosaSinRedondearConCeroDecimales()
+        {
+            using (var v = VentanaConPestana2("100", 18.6m, 20))
+            {
+                v.decimales = 0;
+                Calcular(v, true, "Proporcional regla de tres simple", "");
+                Assert.Equal("19", Ctl<Label>(v, "lblOfertaMasVentajosa").Text);
+                Assert.Equal(55.8m, Puntos(v, 2));
+            }
+        }
+
         [Fact]
         public void FormulaDeUsuarioDesdeFormulasForm()
         {
