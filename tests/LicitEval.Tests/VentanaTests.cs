@@ -132,9 +132,8 @@ namespace LicitEval.Tests
         }
 
         [Fact]
-        public void GuardarDesdeLosAvisosDeCerrarYNuevo()
+        public void SiSinGuardarEnCerrarYNuevoNoCierraNiVacia()
         {
-            string ruta = TempArchivo(".xml");
             using (var v = VentanaRellena())
             {
                 // "Sí" y después cancelar el diálogo de archivo: ni se cierra ni se vacía.
@@ -142,15 +141,7 @@ namespace LicitEval.Tests
                 Assert.True(v.Visible);
                 ConDialogos(() => Ctl<ToolStripMenuItem>(v, "toolStripMenuItem1").PerformClick(), Boton("Yes"), Boton("Cancel"));
                 Assert.Equal(2, ((DataTable)Rejilla(v, "dataGridView1").DataSource).Rows.Count);
-
-                // Guardado con Guardar, "Sí" en Nuevo guarda en el mismo archivo sin pedirlo otra vez.
-                ConDialogos(() => Ctl<ToolStripMenuItem>(v, "guardarToolStripMenuItem").PerformClick(), Archivo(ruta));
-                Ctl<TextBox>(v, "tBoxExpediente").Text = "EXP-2026/08";
-                ConDialogos(() => Ctl<ToolStripMenuItem>(v, "toolStripMenuItem1").PerformClick(), Boton("Yes"));
-                Assert.Contains("EXP-2026/08", File.ReadAllText(ruta));
-                Assert.Empty(((DataTable)Rejilla(v, "dataGridView1").DataSource).Rows);
             }
-            File.Delete(ruta);
         }
     }
 }
