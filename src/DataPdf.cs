@@ -1,646 +1,590 @@
-using System;
-using System.Drawing;
-using System.IO;
-using System.Linq;
-using System.Windows.Forms;
-using System.Windows.Forms.DataVisualization.Charting;
-using Newtonsoft.Json;
 using PdfSharp.Pdf;
 using PdfSharp.Drawing;
 using XFontStyle = PdfSharp.Drawing.XFontStyleEx;
+using System;
+using System.Drawing;
+using System.IO;
+using System.Windows.Forms.DataVisualization.Charting;
+using System.Windows.Forms;
+using System.Linq;
 using PdfSharp.Drawing.Layout;
 
 namespace LicitEval
 {
-    public class DataPdfTotales
+    // Clase para generar el PDF con los datos recibidos de dataGridView, lblMediaTodasOfertas, etc
+    public class DataPdf
     {
         /// <summary>
-        /// Builds the whole report from the form's controls and asks where to save it. Any
-        /// exception is shown in a message box, and nothing is saved in that case. The number of
-        /// grid rows decides the layout. Up to 23 rows, everything goes on one page. From 24 to 35
-        /// rows, the winner block stays on page 1 and the chart moves to page 2. From 36 to 46
-        /// rows, both the block and the chart go on page 2. Above 46 rows, the table itself
-        /// continues on page 2.
+        /// This builds the report from the current contents of the form's controls. Any exception
+        /// is shown in a message box instead of being rethrown, and nothing is saved if the user
+        /// cancels the dialog.
         /// </summary>
-        public static void GenerarPDF(
-            PictureBox pictureBoxEscudo,
-            DataGridView dataGridView,
-            Chart chart,
-            TextBox tBoxExpediente,
-            TextBox tBoxDescripcion,
-            TextBox tBoxPBL,
-            TextBox tBoxPuntosTotal,
-            TextBox tBoxLicitadoresAdmitidos,
-            TextBox tbPuntuacionMinima,
-            TextBox tbPuntuacionMinima2,
-            Label lblNumLicitadores,
-            Label lblOfertaMasVentajosa,
-            Label lblTextosFormulas,
-            Label lblTextosTipoFormula,
-            RadioButton rBMenorMayor,
-            RadioButton rBMayorMayor,
-            Label lblMediaTodasOfertas,
-            Label lblMediaBajas,
-            Label lblMediaPorcienBajas,
-            Label lblMediaOfertasIncluidas,
-            Label lblImporteBajaTemeraria,
-            TextBox tBoxMensaje,
-            Label lblOrganismo) // Recibir el PictureBox como parámetro
+        public static void GenerarPDF(PictureBox pictureBoxEscudo, DataGridView dataGridView, Chart chart, TextBox tBoxExpediente, TextBox tBoxDescripcion, TextBox tBoxPBL, 
+                                    Label lblNumLicitadores, Label lblMediaTodasOfertas, Label lblMediaBajas, Label lblMediaPorcienBajas, Label lblMediaOfertasIncluidas, Label lblImporteBajaTemeraria, TextBox tBoxMensaje, Label lblOrganismo, Label lblTituloTexto)
         {
             try
             {
                 int decimales = DataVariables.ObtenerNumeroDecimales();
-                int numerorowsdataGridView = dataGridView.Rows.Count;
+                int numeroFilas = dataGridView.Rows.Count;
 
-                PdfDocument pdfDoc = new PdfDocument();
+                // Crear un nuevo documento PDF
+                PdfDocument document = new PdfDocument();
 
-                PdfPage pdfPage = pdfDoc.AddPage();
-                XGraphics graph = XGraphics.FromPdfPage(pdfPage);
+                // Crear una página en el documento
+                PdfPage page = document.AddPage();
+                XGraphics gfx = XGraphics.FromPdfPage(page);
 
+                // Fuente a tamaño 10 para pintar los textos
                 XFont font10 = new XFont("Arial", 10, XFontStyle.Regular);
-                XFont font8 = new XFont("Arial", 8, XFontStyle.Regular);
+                XFont font7 = new XFont("Arial", 8, XFontStyle.Regular);
                 XFont font10N = new XFont("Arial", 10, XFontStyle.Bold);
                 XFont font8N = new XFont("Arial", 8, XFontStyle.Bold);
-                XFont font7 = new XFont("Arial", 7, XFontStyle.Regular);
+                XFont font7Fecha = new XFont("Arial", 7, XFontStyle.Regular);
                 XFont font12N = new XFont("Arial", 12, XFontStyle.Bold);
                 XFont font16N = new XFont("Arial", 16, XFontStyle.Bold);
 
-                // Crear el formateador de texto
-                XTextFormatter textFormatter = new XTextFormatter(graph);
+                // Crear un XTextFormatter
+                XTextFormatter tf = new XTextFormatter(gfx);
+
+                // Obtener el texto 
                 string datoslblOrganismo = lblOrganismo.Text;
                 string datostBoxExpediente = tBoxExpediente.Text;
                 string datostBoxDescripcion = tBoxDescripcion.Text;
-                string datostBoxPBL = tBoxPBL.Text;               
+                string datostBoxPBL = tBoxPBL.Text;
                 string datoslblNumLicitadores = lblNumLicitadores.Text;
-                string datostBoxPuntosTotal = tBoxPuntosTotal.Text;
-                string datostBoxLicitadoresAdmitidos = tBoxLicitadoresAdmitidos.Text;
-                string datostbPuntuacionMinima = tbPuntuacionMinima.Text;
-                string datostbPuntuacionMinima2 = tbPuntuacionMinima2.Text;
-                string datoslblOfertaMasVentajosa = lblOfertaMasVentajosa.Text;
-                string datoslblTextosFormulas = lblTextosFormulas.Text;
-                string datoslblTextosTipoFormula = lblTextosTipoFormula.Text;
                 string datoslblMediaTodasOfertas = lblMediaTodasOfertas.Text;
                 string datoslblMediaBajas = lblMediaBajas.Text;
                 string datoslblMediaPorcienBajas = lblMediaPorcienBajas.Text;
                 string datoslblMediaOfertasIncluidas = lblMediaOfertasIncluidas.Text;
                 string datoslblImporteBajaTemeraria = lblImporteBajaTemeraria.Text;
                 string datostBoxMensaje = tBoxMensaje.Text;
-                string datosLabelMenorIgualA11 = rBMenorMayor.Text;
-                string datosLabelMenorIgualA12 = rBMayorMayor.Text;
+                string datoslblTituloTexto = lblTituloTexto.Text;
+                // The date uses the day/month/year pattern no matter what the current culture is.
+                string fecha = DateTime.Now.ToString("dd/MM/yyyy");
+                // Pintamos la fecha en la parte inferior izquierda
+                    tf.DrawString("Fecha: " + fecha, font10, 
+                        XBrushes.Black, 
+                        new XRect(35, 820, page.Width.Point, page.Height.Point), 
+                        XStringFormats.TopLeft
+                    );
 
-                // Fecha actual
-                string fechaHoy = DateTime.Now.ToString("dd/MM/yyyy");
+                    // Llamamos a la función para dibujar el encabezado y el PictureBox
+                DibujarEncabezadoYPictureBox(gfx, tf, pictureBoxEscudo, datoslblOrganismo, datostBoxExpediente, datostBoxDescripcion, datostBoxPBL, datoslblNumLicitadores, font10, font10N, font12N, font16N, page);
 
-                // Dibujar la fecha en la parte inferior izquierda
-                textFormatter.DrawString("Fecha: " + fechaHoy, font10, XBrushes.Black, new XRect(35, 820, pdfPage.Width.Point, pdfPage.Height.Point), XStringFormats.TopLeft);
+                // Agregar datos de textos
+                string datosPrueba = ObtenerDatosDataGridView(dataGridView);
 
+                // Dibujar tabla
+                int startX = 35;  // Posición inicial en el eje X 
+                int startY = 200;  // Posición inicial en el eje Y *****
+                int rowHeight = 13; // Altura de las filas *****                
 
-                // Dibujar el encabezado y el PictureBox
-                DibujarEncabezadoYPictureBox(graph, textFormatter, pictureBoxEscudo,
-                                             datoslblOrganismo, datostBoxExpediente, datostBoxDescripcion, datostBoxPBL, datostBoxLicitadoresAdmitidos, datostBoxPuntosTotal,
-                                             font10, font10N, font12N, font16N, pdfPage);
-
-                // Obtener los datos del DataGridView en texto
-                string dataGridViewData = ObtenerDatosDataGridView(dataGridView);
-
-                int startX = 35;
-                int startY = 200;
-                int rowHeight = 13;
-
+                // Agregar bordes
                 XPen pen = new XPen(XColors.Black, 0.5);
+
+                // Dibujar encabezados, contenido y bordes                              
                 int[] columnWidths = new int[dataGridView.Columns.Count];
-                // Indices 0 to 6 assume the grid has at least 7 columns. The widths add up to 530
-                // points, from x = 35 to 565, which matches the lines drawn under the winner
-                // block. Any further columns get width 0.
-                columnWidths[0] = 20;
-                columnWidths[1] = 60;
-                columnWidths[2] = 240;
-                columnWidths[3] = 50;
-                columnWidths[4] = 50;
-                columnWidths[5] = 50;
-                columnWidths[6] = 60;
+                // The widths and alignments assume at least eight grid columns and are given by
+                // position. With fewer columns this throws, and with more, the extra columns get
+                // width 0. The widths add up to 530 points, which fills the space between the
+                // 35-point margins and 565.
+                columnWidths[0] = 20; // Orden
+                columnWidths[1] = 60; // Oferta
+                columnWidths[2] = 180; // Empresa
+                columnWidths[3] = 60; // Baja
+                columnWidths[4] = 60; // Porcentaje
+                columnWidths[5] = 40;
+                columnWidths[6] = 70; // Admitido
+                columnWidths[7] = 40; // Temeraria
+
+                // Establece la alineacion de los datos de las filas
                 XStringAlignment[] columnAlignments = new XStringAlignment[dataGridView.Columns.Count];
-                // Number columns align to the right, and the text columns at 1 and 2 align to the
-                // left.
                 columnAlignments[0] = XStringAlignment.Far;
                 columnAlignments[1] = XStringAlignment.Near;
                 columnAlignments[2] = XStringAlignment.Near;
                 columnAlignments[3] = XStringAlignment.Far;
                 columnAlignments[4] = XStringAlignment.Far;
                 columnAlignments[5] = XStringAlignment.Far;
-                columnAlignments[6] = XStringAlignment.Far;
-                PdfPage pdfPage2 = null;
-                XGraphics graph2 = null;
+                columnAlignments[6] = XStringAlignment.Center;
+                columnAlignments[7] = XStringAlignment.Center;
 
-                // Any grid with more than 23 rows needs a second page for the chart, so the page
-                // is created here. DibujarTabla and the branches below draw on graph2.
-                if (numerorowsdataGridView > 23)
+                // Establecer variables por defecto para el nuevo grafico
+                PdfPage newPage = null;
+                XGraphics newGraph = null;
+
+
+                // Above 23 rows the chart and the summary block no longer fit under the table, so
+                // a second page is created before the table is drawn. DibujarTabla receives
+                // newGraph, which is still null when there are 23 rows or fewer.
+                if (numeroFilas > 23)
                 {
-                    pdfPage2 = pdfDoc.AddPage();
-                    graph2 = XGraphics.FromPdfPage(pdfPage2);
-                    XTextFormatter textFormatter2 = new XTextFormatter(graph2);
+                    // Crear una nueva página en el documento
+                    newPage = document.AddPage();
+                    newGraph = XGraphics.FromPdfPage(newPage);
+                    
+                    XTextFormatter newtf = new XTextFormatter(newGraph);
                 }
 
+                    // startY is passed by reference and comes back one row below the last drawn
+                    // row, which is where the summary block is placed in the branches that stay on
+                    // page one.
+                    DibujarTabla(dataGridView, gfx, newGraph, font8N, font7, pen, startX, ref startY, rowHeight, columnWidths, columnAlignments, decimales, numeroFilas);
 
-                // startY is passed by ref and comes back just below the last drawn row. The first
-                // two branches below continue from that value.
-                DibujarTabla(dataGridView, graph, graph2, font8N, font8, pen, startX, ref startY, rowHeight, columnWidths, columnAlignments, decimales, numerorowsdataGridView);
-
-                // Para añadir siempre en el caso de hasta 23 filas del datagridview
-
-                if (numerorowsdataGridView <= 23)
+                // The layout depends on the row count. Up to 23 rows, everything goes on one page.
+                // From 24 to 35, the summary stays on page one and the chart moves to page two.
+                // From 36 to 46, both go to the top of page two. Above 46, both go on page two
+                // below the rows that spill over.
+                if (numeroFilas <= 23)
                 {
-                    // Dibujar los cuadros de texto y líneas debajo
-                    DibujarBloqueTextoYLineas(graph, textFormatter, font10, font8, font10N, pen, pen, pen, pdfPage, datoslblTextosTipoFormula, datoslblTextosFormulas, ref startY, dataGridView, decimales);
+                    // Dibujar el cuadro de texto y datos numericos a la derecha
+                    DibujarBloqueTextoYLineas(gfx, tf, font10, font7, font10N, pen, pen, pen, page, datoslblTituloTexto, datostBoxMensaje, datoslblMediaTodasOfertas, datoslblMediaBajas,
+                        datoslblMediaPorcienBajas, datoslblMediaOfertasIncluidas, datoslblImporteBajaTemeraria, ref startY);
 
-                    // Mover el XRect para el gráfico y dibujar el gráfico
-                    XRect rectChart = new XRect(25, startY + 20, 550, 170);  // Define las coordenadas y el tamaño del rectángulo        
-                    // The chart goes 20 points below the winner block on the same page.
-                    DibujarGraficoEnPDF(graph, chart, pdfPage, rectChart);
+                    // Muestra del gráfico primer cuadrante
+                    XRect rect = new XRect(25, startY + 20, 550, 170);
+
+                    // Llamamos a la función con el Chart y el XGraphics
+                    DibujarGraficoEnPDF(gfx, chart, page, rect);
                 }
-                else if (numerorowsdataGridView > 23 && numerorowsdataGridView < 36)
+                else if(numeroFilas > 23 && numeroFilas < 36)
                 {
-                    // Dibujar los cuadros de texto y líneas debajo
-                    DibujarBloqueTextoYLineas(graph, textFormatter, font10, font8, font10N, pen, pen, pen, pdfPage, datoslblTextosTipoFormula, datoslblTextosFormulas, ref startY, dataGridView, decimales);
+                    // Dibujar el cuadro de texto y datos numericos a la derecha
+                    DibujarBloqueTextoYLineas(gfx, tf, font10, font7, font10N, pen, pen, pen, page, datoslblTituloTexto, datostBoxMensaje, datoslblMediaTodasOfertas, datoslblMediaBajas,
+                        datoslblMediaPorcienBajas, datoslblMediaOfertasIncluidas, datoslblImporteBajaTemeraria, ref startY);
 
-                    // Mover el XRect para el gráfico y dibujar el gráfico
-                    XRect rectChart = new XRect(25, 40, 550, 170);  // Define las coordenadas y el tamaño del rectángulo       
-                    // The block stays on page 1 while the chart goes to the top of page 2.
-                    DibujarGraficoEnPDF(graph2, chart, pdfPage2, rectChart);
+                    // Muestra del gráfico primer cuadrante
+                    XRect rect = new XRect(25, 40, 550, 170);
+
+                    // Llamamos a la función con el Chart y el XGraphics
+                    DibujarGraficoEnPDF(newGraph, chart, newPage, rect);
                 }
-                else if (numerorowsdataGridView >= 36 && numerorowsdataGridView <= 46)
+                else if (numeroFilas >= 36 && numeroFilas <= 46)
                 {
-                    XTextFormatter textFormatter2 = new XTextFormatter(graph2);
-                    if (pdfPage2 == null)
+                    // Dibujar el XTextFormatter XGraphics
+                    XTextFormatter tf2 = new XTextFormatter(newGraph);
+
+                    // At 36 to 46 rows newPage was already created by the check above, so this
+                    // branch only adds a page if that creation did not happen.
+                    if (newPage == null) // en caso de que no lleguen a crearse nada dentro de 46 filas
                     {
-                        pdfPage2 = pdfDoc.AddPage();
-                        graph2 = XGraphics.FromPdfPage(pdfPage2);
+                        newPage = document.AddPage();
+                        newGraph = XGraphics.FromPdfPage(newPage);
                     }
-                    // Calcular la posición en base a cuántas líneas ocupó la tabla
-                    startY = 40;   // Ajusta el margen para el gráfico
+                    
 
-                    // Dibujar los cuadros de texto y líneas debajo
-                    DibujarBloqueTextoYLineas(graph2, textFormatter2, font10, font8, font10N, pen, pen, pen, pdfPage2, datoslblTextosTipoFormula, datoslblTextosFormulas, ref startY, dataGridView, decimales);
+                    // The table fills page one here, so the summary starts near the top of page
+                    // two.
+                    startY = 40;
 
-                    // Mover el XRect para el gráfico y dibujar el gráfico
+                    // Dibujar el cuadro de texto y datos numericos a la derecha
+                    DibujarBloqueTextoYLineas(newGraph, tf2, font10, font7, font10N, pen, pen, pen, newPage, datoslblTituloTexto, datostBoxMensaje, datoslblMediaTodasOfertas, datoslblMediaBajas,
+                        datoslblMediaPorcienBajas, datoslblMediaOfertasIncluidas, datoslblImporteBajaTemeraria, ref startY);
+
+                    // Espacio
                     startY += 20;
-                    XRect rectChart = new XRect(25, startY, 550, 170);  // Define las coordenadas y el tamaño del rectángulo
-                    DibujarGraficoEnPDF(graph2, chart, pdfPage2, rectChart);
+
+                    // Muestra del gráfico primer cuadrante
+                    XRect rect = new XRect(25, startY, 550, 170);
+
+                    // Llamamos a la función con el Chart y el XGraphics
+                    DibujarGraficoEnPDF(newGraph, chart, newPage, rect);
                 }
-                else if (numerorowsdataGridView > 46)
+                else if (numeroFilas > 46)
                 {
-                    XTextFormatter textFormatter2 = new XTextFormatter(graph2);
-                    // With more than 46 rows, the table on page 2 ends lower the more rows there
-                    // are. For example, 50 rows give (50 - 46) * 13 + 60 = 112 as the top of the
-                    // winner block.
-                    startY = (numerorowsdataGridView - 46) * rowHeight + 60;   // Ajusta el margen para el gráfico
+                    // Dibujar el XTextFormatter 
+                    XTextFormatter tf3 = new XTextFormatter(newGraph);                   
 
-                    // Dibujar los cuadros de texto y líneas debajo
-                    DibujarBloqueTextoYLineas(graph2, textFormatter2, font10, font8, font10N, pen, pen, pen, pdfPage2, datoslblTextosTipoFormula, datoslblTextosFormulas, ref startY, dataGridView, decimales);
+                    // Dibujar el cuadro de texto y datos numericos a la derecha
+                    startY = ((numeroFilas - 46) * rowHeight) + 60;
+                    DibujarBloqueTextoYLineas(newGraph, tf3, font10, font7, font10N, pen, pen, pen, newPage, datoslblTituloTexto, datostBoxMensaje, datoslblMediaTodasOfertas, datoslblMediaBajas,
+                        datoslblMediaPorcienBajas, datoslblMediaOfertasIncluidas, datoslblImporteBajaTemeraria, ref startY);
 
-                    // Mover el XRect para el gráfico y dibujar el gráfico
+                    // Espacio
                     startY += 20;
-                    XRect rectChart = new XRect(25, startY, 550, 170);  // Define las coordenadas y el tamaño del rectángulo
-                    DibujarGraficoEnPDF(graph2, chart, pdfPage2, rectChart);
-                }
-            
 
-                // Mostrar un SaveFileDialog para seleccionar el destino
-                SaveFileDialog saveFileDialog = new SaveFileDialog();
-                saveFileDialog.Filter = "Archivos PDF (*.pdf)|*.pdf";
-                saveFileDialog.Title = "Guardar archivo PDF";
+                    // Muestra del gráfico primer cuadrante
+                    XRect rect = new XRect(25, startY, 550, 170);
 
-                // Mostrar el cuadro de diálogo y verificar si el usuario selecciona un archivo
+                    // Llamamos a la función con el Chart y el XGraphics
+                    DibujarGraficoEnPDF(newGraph, chart, newPage, rect);
+                }              
+
+                // Guardar el archivo 
+                SaveFileDialog saveFileDialog = new SaveFileDialog
+                {
+                    Filter = "Archivos PDF (*.pdf)|*.pdf",
+                    Title = "Guardar archivo PDF"
+                };  
+
+                // Ver que se ha guardado el archivo
                 if (saveFileDialog.ShowDialog() == DialogResult.OK)
                 {
-                    // Guardar el PDF en la ruta seleccionada por el usuario
-                    string pdfPath = saveFileDialog.FileName;  // Ruta seleccionada por el usuario
-                    // Saving to a chosen path replaces an existing file there. The saved path is
-                    // then opened with the system's default handler for PDF files.
-                    pdfDoc.Save(pdfPath);
+                    string filePath = saveFileDialog.FileName;
+                    // Save writes the whole document, so any pages created but left empty are
+                    // included too.
+                    document.Save(filePath);
 
-                    // Abrir el PDF generado
-                    System.Diagnostics.Process.Start(pdfPath);
+                    // Abrir el archivo PDF después de guardarlo
+                    System.Diagnostics.Process.Start(filePath);
                 }
-              
+                
             }
             catch (Exception ex)
             {
                 MessageBox.Show("Error al generar PDF: " + ex.Message);
             }
-        }
+        }        
 
-
-        // Método para obtener los datos del DataGridView en forma de texto
+        // Función para obtener los datos del DataGridView
         private static string ObtenerDatosDataGridView(DataGridView dataGridView)
         {
-            // Produces tab-separated cell values, one line per row. Null cells become empty text.
-            string resultado = "Datos del DataGridView:\n";
-            foreach (DataGridViewRow row in dataGridView.Rows)
+            // The result is assigned by the caller but never drawn. Building it visits every cell
+            // once.
+            string datos = "Datos del DataGridView:\n";
+
+            foreach (DataGridViewRow fila in dataGridView.Rows)
             {
-                foreach (DataGridViewCell cell in row.Cells)
+                foreach (DataGridViewCell celda in fila.Cells)
                 {
-                    resultado += cell.Value?.ToString() + "\t";
+                    datos += celda.Value?.ToString() + "\t"; // Agregar cada valor de la celda
                 }
-                resultado += "\n";
+                datos += "\n"; // Nueva línea para cada fila
             }
-            return resultado;
+
+            return datos; // Retornar todos los datos como string
         }
-        private static void DibujarEncabezadoYPictureBox(XGraphics graph, XTextFormatter textFormatter, PictureBox pictureBoxEscudo,
-                                                string datoslblOrganismo, string datostBoxExpediente, string datostBoxDescripcion, string datostBoxPBL, string datostBoxLicitadoresAdmitidos, string datostBoxPuntosTotal,
-                                                XFont font10, XFont font10N, XFont font12N, XFont font16N, PdfPage pdfPage)
+
+        // Función para dibujar el encabezado y el PictureBox
+        private static void DibujarEncabezadoYPictureBox(XGraphics graph, XTextFormatter textFormatter, PictureBox pictureBoxEscudo, string datoslblOrganismo, string datostBoxExpediente, string datostBoxDescripcion
+            , string datostBoxPBL, string datoslblNumLicitadores, XFont font10, XFont font10N, XFont font12N, XFont font16N, PdfPage pdfPage)
         {
-            // Dibujar el PictureBox en el PDF
+            // Convertir la imagen del PictureBox a una imagen de PdfSharp
             if (pictureBoxEscudo.Image != null)
             {
-                MemoryStream stream = new MemoryStream();
-                pictureBoxEscudo.Image.Save(stream, pictureBoxEscudo.Image.RawFormat);
-                // The stream must be rewound after Save, or XImage would read from its end.
-                stream.Position = 0;
-                // Cargar la imagen en PdfSharp
-                XImage imgEscudo = XImage.FromStream(stream);
-               
-                double imgOriginalWidth = imgEscudo.PixelWidth;  // Ancho original en píxeles
-                double imgOriginalHeight = imgEscudo.PixelHeight;  // Alto original en píxeles
+                // Convertir la imagen del PictureBox a un MemoryStream
+                var imageStream = new MemoryStream();
+                // The image is re-encoded in its own RawFormat so that XImage can recognise it
+                // from the stream.
+                pictureBoxEscudo.Image.Save(imageStream, pictureBoxEscudo.Image.RawFormat);
+                // XImage reads from the current position. Without this reset it would start at the
+                // end of the stream and find no data.
+                imageStream.Position = 0; // MUY IMPORTANTE: Reiniciar la posición del stream
 
-                // Definir el tamaño máximo para la imagen
-                double maxWidth = 40;  // Ancho máximo
-                double maxHeight = 40;  // Alto máximo
+                // Cargar la imagen en XImage para PdfSharp
+                XImage xImage = XImage.FromStream(imageStream);
 
-                // Calcular la relación de aspecto de la imagen original
-                double aspectRatio = imgOriginalWidth / imgOriginalHeight;
+                // Obtener las dimensiones originales de la imagen
+                double originalWidth = xImage.PixelWidth;
+                double originalHeight = xImage.PixelHeight;
 
-                // Calcular el tamaño ajustado de la imagen manteniendo la proporción
-                double adjustedWidth = Math.Min(maxWidth,imgOriginalWidth);  // Usa el menor entre el ancho máximo y el ancho de la imagen original
-                double adjustedHeight = adjustedWidth / aspectRatio;  // Calcula el alto basado en la relación de aspecto
+                // Determinar los tamaños máximos permitidos
+                double maxWidth = 40; // Ancho máximo del cuadrado en puntos
+                double maxHeight = 40; // Alto máximo del cuadrado en puntos
 
-                // Verificar que la altura ajustada no exceda el alto máximo
-                if (adjustedHeight > maxHeight)
+                // Calcular el factor de escala manteniendo la proporción original
+                double aspectRatio = originalWidth / originalHeight;
+                // The width is capped at the smaller of 40 points and the pixel width, and the
+                // height is derived from the ratio. For example, a 200x400 image gives a width of
+                // 40 and a height of 80, which is then capped to 40 by 20.
+                double scaledWidth = Math.Min(maxWidth, originalWidth); // Limitar el ancho al máximo permitido
+                double scaledHeight = scaledWidth / aspectRatio; // Calcular el alto proporcional
+
+
+                // Ajustar si el alto calculado supera el máximo permitido
+                if (scaledHeight > maxHeight)
                 {
-                    adjustedHeight = maxHeight;  // Fija la altura a su máxima
-                    adjustedWidth = adjustedHeight * aspectRatio;  // Ajusta el ancho para mantener la proporción
+                    scaledHeight = maxHeight; // Limitar el alto al máximo permitido
+                    scaledWidth = scaledHeight * aspectRatio; // Calcular el ancho proporcional
                 }
 
-                // Posición en el PDF
-                double x = 35;
-                double y = 25;
+                // Posición de la imagen (esquina superior izquierda con margen)
+                double x = 35; // Margen izquierdo
+                double y = 25; // Margen superior
 
-                // Dibujar la imagen con el tamaño ajustado en la posición deseada
-                graph.DrawImage(imgEscudo, x, y, adjustedWidth, adjustedHeight);
-
+                // Dibujar la imagen proporcionalmente en el PdfSharp
+                graph.DrawImage(xImage, x, y, scaledWidth, scaledHeight);
             }
+            //*** Pintar en el PDF ***
 
-            // Dibujar los textos
-            string texto = "Informe puntuaciones totales en la licitación.";
-            XRect rect = new XRect(35, 75, pdfPage.Width.Point - 100, 30);
-            graph.DrawString(texto, font12N, XBrushes.Black, rect, XStringFormats.TopLeft);
-            // The body name sits to the right of the 40-point crest, which starts at x = 35.
-            textFormatter.DrawString(datoslblOrganismo, font16N, XBrushes.Blue, new XRect(80, 35, pdfPage.Width.Point, pdfPage.Height.Point), XStringFormats.TopLeft);
+            // Encabezado
+            string text = "Informe sobre ofertas anormalmente bajas.";
+            XRect rect = new XRect(35, 75, (pdfPage.Width.Point - 100), 30);
+            graph.DrawString(text, font12N, XBrushes.Black, rect, XStringFormats.TopLeft);
 
-            textFormatter.DrawString("Expediente:", font10, XBrushes.Black, new XRect(35, 105, pdfPage.Width.Point, pdfPage.Height.Point), XStringFormats.TopLeft);
-            textFormatter.DrawString(datostBoxExpediente, font10N, XBrushes.Black, new XRect(100, 105, pdfPage.Width.Point, pdfPage.Height.Point), XStringFormats.TopLeft);
+            // Organismo
+            textFormatter.DrawString(datoslblOrganismo, font16N, XBrushes.Blue,
+                new XRect(80, 35, pdfPage.Width.Point, pdfPage.Height.Point), XStringFormats.TopLeft);
 
-            textFormatter.DrawString("Descripción:", font10, XBrushes.Black, new XRect(35, 125, pdfPage.Width.Point, pdfPage.Height.Point), XStringFormats.TopLeft);
-            // The description box is limited to 480 × 50, so long text wraps inside it. The price
-            // line below starts at y = 180 to leave room.
-            textFormatter.DrawString(datostBoxDescripcion, font10N, XBrushes.Black, new XRect(100, 125, 480, 50), XStringFormats.TopLeft);
+            // Expediente
+            textFormatter.DrawString("Expediente:", font10, XBrushes.Black,
+                new XRect(35, 105, pdfPage.Width.Point, pdfPage.Height.Point), XStringFormats.TopLeft);
+            textFormatter.DrawString(datostBoxExpediente, font10N, XBrushes.Black,
+                new XRect(100, 105, pdfPage.Width.Point, pdfPage.Height.Point), XStringFormats.TopLeft);
 
-            textFormatter.DrawString("Precio base de licitación:", font10, XBrushes.Black, new XRect(35, 180, pdfPage.Width.Point, pdfPage.Height.Point), XStringFormats.TopLeft);
-            textFormatter.DrawString(datostBoxPBL, font10N, XBrushes.Black, new XRect(150, 180, pdfPage.Width.Point, pdfPage.Height.Point), XStringFormats.TopLeft);
+            // Descripción
+            textFormatter.DrawString("Descripción:", font10, XBrushes.Black,
+                new XRect(35, 125, pdfPage.Width.Point, pdfPage.Height.Point), XStringFormats.TopLeft);
+            textFormatter.DrawString(datostBoxDescripcion, font10N, XBrushes.Black,
+                new XRect(100, 125, 480, 50), XStringFormats.TopLeft);
 
-            textFormatter.DrawString("Nº licitadores admitidos:", font10, XBrushes.Black, new XRect(250, 180, pdfPage.Width.Point, pdfPage.Height.Point), XStringFormats.TopLeft);
-            textFormatter.DrawString(datostBoxLicitadoresAdmitidos, font10N, XBrushes.Black, new XRect(360, 180, pdfPage.Width.Point, pdfPage.Height.Point), XStringFormats.TopLeft);
+            // Precio Base de Licitación
+            textFormatter.DrawString("Precio base de licitación:", font10, XBrushes.Black,
+                new XRect(35, 180, pdfPage.Width.Point, pdfPage.Height.Point), XStringFormats.TopLeft);
+            textFormatter.DrawString(datostBoxPBL, font10N, XBrushes.Black,
+                new XRect(150, 180, pdfPage.Width.Point, pdfPage.Height.Point), XStringFormats.TopLeft);
 
-            textFormatter.DrawString("Puntos:", font10, XBrushes.Black, new XRect(485, 180, pdfPage.Width.Point, pdfPage.Height.Point), XStringFormats.TopLeft);
-            textFormatter.DrawString(datostBoxPuntosTotal, font10N, XBrushes.Black, new XRect(530, 180, pdfPage.Width.Point, pdfPage.Height.Point), XStringFormats.TopLeft);
-        }
+            // Número de Licitadores
+            textFormatter.DrawString("Número de licitadores:", font10, XBrushes.Black,
+                new XRect(280, 180, pdfPage.Width.Point, pdfPage.Height.Point), XStringFormats.TopLeft);
+            textFormatter.DrawString(datoslblNumLicitadores, font10N, XBrushes.Black,
+                new XRect(390, 180, pdfPage.Width.Point, pdfPage.Height.Point), XStringFormats.TopLeft);
+        }                
 
-        private static void DibujarTabla(DataGridView dataGridView, XGraphics graph, XGraphics graph2, XFont fontEncabezado, XFont fontCeldas, XPen pen, int startX, ref int startY, int rowHeight, int[] columnWidths, XStringAlignment[] columnAlignments, int decimales, int numeroFilas)
+        // Función para dibujar la tabla en el PDF  ********* FUNCIÓN PRINCIPAL *********
+        private static void DibujarTabla(DataGridView dataGridView, XGraphics graph, XGraphics graph2, XFont fontEncabezado, XFont fontCeldas, XPen pen, int startX, ref int startY,
+            int rowHeight, int[] columnWidths, XStringAlignment[] columnAlignments, int decimales, int numeroFilas)
         {
-            bool activaGraph2 = false;
-            // -1 is the starting value, so any parsed total of 0 or more replaces it.
-            decimal maxTotalPuntuacion = -1;
-            int maxTotalPuntuacionRowIndex = -1;
-            // Buscar la fila con el total de puntuación más alto
-
-            for (int rowIndex = 0; rowIndex < dataGridView.Rows.Count; rowIndex++)
+            // This draws the header cells with a bottom rule and a right rule for each one. Only
+            // the first page uses startX; the data rows always start at x = 35.
+            void DibujarEncabezados(XGraphics currentGraph, int x, int y)
             {
-                // Only the first row with the strictly highest total is highlighted, so on a tie
-                // the earlier row wins. Cells that do not parse as decimal are skipped. If no row
-                // parses, the index stays -1 and no row is highlighted.
-                if (decimal.TryParse(dataGridView.Rows[rowIndex].Cells["Total Puntuación"].Value?.ToString(), out decimal totalPuntuacion))
+                for (int i = 0; i < dataGridView.Columns.Count; i++)
                 {
-                    if (totalPuntuacion > maxTotalPuntuacion)
-                    {
-                        maxTotalPuntuacion = totalPuntuacion;
-                        maxTotalPuntuacionRowIndex = rowIndex;
-                    }
+                    currentGraph.DrawString(dataGridView.Columns[i].HeaderText, fontEncabezado, XBrushes.Black,
+                        new XRect(x, y, columnWidths[i], rowHeight),
+                        XStringFormats.Center);
+
+                    // Dibujar líneas de la tabla
+                    currentGraph.DrawLine(pen, x, y + rowHeight, x + columnWidths[i], y + rowHeight);
+                    currentGraph.DrawLine(pen, x + columnWidths[i], y, x + columnWidths[i], y + rowHeight);
+
+                    x += columnWidths[i];
                 }
             }
-
-            // Dibujar encabezados en la primera página
+            bool useGraph2 = false;
+            // Dibujar encabezados
             DibujarEncabezados(graph, startX, startY);
-            startY += rowHeight; // Ajustar posición tras los encabezados
 
-            // Dibujar filas
-            for (int rowIndex = 0; rowIndex < dataGridView.Rows.Count; rowIndex++)
+            startY += rowHeight;
+
+            // Dibujar filas y datos
+            for (int row = 0; row < dataGridView.Rows.Count; row++)
             {
-
-                // Rows from index 46 onward continue on the second page. Headers are repeated
-                // there at y = 35, so the 47th row starts at y = 48.
-                if (rowIndex == 46 && numeroFilas > 46)
+                // From row 46 on, rows go to the second page under a fresh header at y = 35. The
+                // switch happens only when there are more than 46 rows, so with exactly 46 rows
+                // everything stays on the first page.
+                if (row == 46 && numeroFilas > 46)
                 {
-                    activaGraph2 = true;
-                    startY = 35; // Reiniciar la posición vertical en la página secundaria
-                    DibujarEncabezados(graph2, startX, startY); // Dibujar encabezados en la nueva página
-                    startY += rowHeight; // Ajustar posición tras los encabezados
+                    useGraph2 = true;
+                    startY = 35; // Reiniciar la posición en el segundo gráfico
+                    DibujarEncabezados(graph2, startX, startY);
+                    startY += rowHeight;
                 }
 
-                // Definir margen izquierdo sin sangría
-                int marginLeft = 35;
+                int x = 35;
 
-                // Seleccionar el gráfico adecuado según la página actual
-                XGraphics currentGraph = activaGraph2 == true ? graph2 : graph;
+                // Usar el gráfico adecuado
+                var currentGraph = useGraph2 ? graph2 : graph;
 
-                // Pintar de color amarillo la fila si el 'Total Puntuación' es el más alto
-                if (rowIndex == maxTotalPuntuacionRowIndex)
+                for (int col = 0; col < dataGridView.Columns.Count; col++)
                 {
-                    // The highlight is drawn before the cell text so the text stays on top of it.
-                    currentGraph.DrawRectangle(XBrushes.LightYellow, new XRect(startX, startY, columnWidths.Sum(), rowHeight));
-                }
+                    // Obtener el valor de la celda y convertirlo a string
+                    var cellValue = dataGridView.Rows[row].Cells[col].Value;
+                    string cellValueString = cellValue?.ToString() ?? "";
 
-                for (int colIndex = 0; colIndex < dataGridView.Columns.Count; colIndex++)
-                {
-                    var cellValue = dataGridView.Rows[rowIndex].Cells[colIndex].Value?.ToString() ?? "";
-
-                    // Redondear el valor antes de formatearlo
-                    if (dataGridView.Columns[colIndex].Name.StartsWith("Puntuación") || dataGridView.Columns[colIndex].Name.StartsWith("Total"))
+                    // Verificar si el valor es un booleano y convertirlo a "Sí" o "No"
+                    if (dataGridView.Columns[col].Name == "Admitido")
                     {
-                        if (decimal.TryParse(cellValue, out decimal decimalValue))
+                        // The Admitido cell may hold "True" or "False". Anything that does not
+                        // parse as a bool is shown unchanged.
+                        if (bool.TryParse(cellValueString, out bool isBoolean))
                         {
-                            // "N" plus the configured decimals rounds and adds group separators in
-                            // the current culture. For example, with 2 decimals 1234.567 becomes
-                            // "1,234.57" under an English culture.
-                            cellValue = decimalValue.ToString("N" + decimales.ToString());
+                            cellValueString = isBoolean ? "Sí" : "No";
+                        }
+                    }
+                    // Amounts are always shown with two decimals. Only the percentage follows the
+                    // configured decimal count.
+                    if (dataGridView.Columns[col].Name == "Oferta" || dataGridView.Columns[col].Name == "Baja") // ** Primero cuando son oferta o baja
+                    {
+                        if (decimal.TryParse(cellValueString, out decimal isDecimal))
+                        {
+                            cellValueString = isDecimal.ToString("#,0.00"); // Dos decimales fijo
+                        }
+                    }
+                    else if(dataGridView.Columns[col].Name == "% Baja")
+                    {
+                        if (decimal.TryParse(cellValueString, out decimal isDecimal))
+                        {
+                            cellValueString = isDecimal.ToString("N" + decimales); // Decimales configurados
                         }
                     }
 
-                    // Si es la columna de "Total Puntuación", que esté en fuente Bold
-                    var font = dataGridView.Columns[colIndex].Name == "Total Puntuación" ? fontEncabezado : fontCeldas;
+                    XBrush cellTextColor = XBrushes.Black;
 
-                    // Configurar el color del texto
-                    var brush = XBrushes.Black;
-
-                    // Justificar el texto según la columna
-                    var alignment = columnAlignments[colIndex];
-
-                    // Ajustar texto
-                    cellValue = FormatearTexto(cellValue, currentGraph, font, columnWidths[colIndex] - 10);
-
-                    // Ajustar posición Y para centrar el texto verticalmente
-                    int textYPosition = startY + (rowHeight - font.Height) / 2;
-
-                    var stringFormat = new XStringFormat();
-                    stringFormat.Alignment = columnAlignments[colIndex];
-                    XRect rect = new XRect(marginLeft + 5, textYPosition, columnWidths[colIndex] - 10, rowHeight);
-
-                    currentGraph.DrawString(cellValue, font, brush, rect, stringFormat);
-
-                    // Dibujar la línea vertical de separación de la celda
-                    if (rowIndex != (dataGridView.Rows.Count) - 1) 
-                    { 
-                        currentGraph.DrawLine(pen, marginLeft + columnWidths[colIndex], startY, marginLeft + columnWidths[colIndex], startY + rowHeight);
+                    // Pintar de rojo las celdas que superan el importe a partir del cual se considera baja temeraria
+                    if (dataGridView.Columns[col].Name == "Oferta Temeraria" && cellValueString == "Sí")
+                    {
+                        cellTextColor = XBrushes.Red; 
+                    }
+                    else if (dataGridView.Columns[col].Name == "Admitido" && cellValueString == "No")
+                    {
+                        cellTextColor = XBrushes.Red; 
+                    }
+                    else if ((dataGridView.Columns[col].Name == "Oferta Temeraria" && cellValueString == "No") || (dataGridView.Columns[col].Name == "Admitido" && cellValueString == "Sí"))
+                    {
+                        cellTextColor = XBrushes.Blue; 
                     }
 
-                    marginLeft += columnWidths[colIndex];
+                    // Ajustar el texto dentro de la columna
+                    cellValueString = FormatearTexto(cellValueString, currentGraph, fontCeldas, columnWidths[col] - 10);
+
+                    // Ajustar la posición y para centrar el texto verticalmente
+                    int centeredY = startY + (rowHeight - fontCeldas.Height) / 2;
+
+                    // Dibujar el texto dentro de la columna
+                    XStringFormat format = new XStringFormat
+                    {
+                        Alignment = columnAlignments[col] // Alineación de cada columna
+                    };
+
+                    XRect rect = new XRect(x + 5, centeredY, columnWidths[col] - 10, rowHeight);
+                    currentGraph.DrawString(cellValueString, fontCeldas, cellTextColor, rect, format);
+
+                    // Líneas verticales
+                    if (row != dataGridView.Rows.Count - 1)
+                    {
+                        currentGraph.DrawLine(pen, x + columnWidths[col], startY, x + columnWidths[col], startY + rowHeight);
+                    }
+                    // Mover la posición X para la siguiente columna
+                    x += columnWidths[col];
                 }
+
+                // Mover la posición Y para la siguiente fila
                 startY += rowHeight;
             }
 
-            // Dibujar línea inferior en la página correspondiente
-            int tableWidth = columnWidths.Sum();
-
+            // Dibujar el borde inferior de la tabla
+            int totalWidth = columnWidths.Sum();
+            // The bottom border has to go on the page that holds the last row. startY is one row
+            // past it, so subtracting rowHeight lands on that row's top edge.
             if (numeroFilas > 46)
             {
-                // The bottom rule is drawn at startY - rowHeight, that is, at the top edge of the
-                // last row, on the page where the table ends.
-                graph2.DrawLine(pen, startX, startY - rowHeight, startX + tableWidth, startY - rowHeight);
+                graph2.DrawLine(pen, startX, startY - rowHeight, startX + totalWidth, startY - rowHeight); // Línea inferior
             }
             else
             {
-                graph.DrawLine(pen, startX, startY - rowHeight, startX + tableWidth, startY - rowHeight);
+                graph.DrawLine(pen, startX, startY - rowHeight, startX + totalWidth, startY - rowHeight); // Línea inferior
             }
-            void DibujarEncabezados(XGraphics currentGraph, int posX, int posY)
-            {
-                int marginLeft = posX; // Usar margen izquierdo en cada página
-                for (int colIndex = 0; colIndex < dataGridView.Columns.Count; colIndex++)
-                {
-                    string headerText = dataGridView.Columns[colIndex].HeaderText;
-
-                    // Cambiar a nombres abreviados para los encabezados personalizados
-                    if (headerText.Contains("Puntuación Precio"))
-                        headerText = "Punt. Precio";
-                    else if (headerText.Contains("Puntuación CAF"))
-                        headerText = "Punt. CAF";
-                    else if (headerText.Contains("Puntuación JV"))
-                        headerText = "Punt. JV";
-                    else if (headerText.Contains("Total Puntuación"))
-                        headerText = "Total Punt.";
-
-                    // Each header cell draws its own bottom and right edges, which forms the grid
-                    // lines under the headers.
-                    currentGraph.DrawString(headerText, fontEncabezado, XBrushes.Black, new XRect(marginLeft, posY, columnWidths[colIndex], rowHeight), XStringFormats.Center);
-                    currentGraph.DrawLine(pen, marginLeft, posY + rowHeight, marginLeft + columnWidths[colIndex], posY + rowHeight);
-                    currentGraph.DrawLine(pen, marginLeft + columnWidths[colIndex], posY, marginLeft + columnWidths[colIndex], posY + rowHeight);
-                    marginLeft += columnWidths[colIndex];
-                }
-            }
+                    
         }
-        //Función que acorta el texto si es más extenso que la columna, lo acorta y añade "..."
+
+        // Método para ajustar el texto (puntos suspensivos al final si es demasiado largo)
         public static string FormatearTexto(string texto, XGraphics graph, XFont font, int anchoDisponible)
         {
-            // Text that already fits is returned unchanged, with no ellipsis added.
             if (graph.MeasureString(texto, font).Width > anchoDisponible)
             {
-                // The loop also stops on an empty string, so very narrow columns show just "...".
+                // The length test stops the loop if not even "..." fits. In that case the result
+                // is just "...", which may still overflow the column.
                 while (graph.MeasureString(texto + "...", font).Width > anchoDisponible && texto.Length > 0)
                 {
-                    texto = texto.Substring(0, texto.Length - 1);
+                    texto = texto.Substring(0, texto.Length - 1); // Quitar caracteres hasta que la longitud se acabe
                 }
-                texto = texto + "...";
+                texto += "..."; // Añadir puntos suspensivos si la longitud supera el tamaño disponible
             }
             return texto;
         }
-        public static void DibujarBloqueTextoYLineas(XGraphics graph, XTextFormatter textFormatter,
-                                              XFont font10, XFont font7, XFont font10N,
-                                              XPen pen, XPen pen2, XPen pen3,
-                                              PdfPage pdfPage,
-                                              string datoslblTextosTipoFormula, string datoslblTextosFormulas,
-                                              ref int startY, DataGridView dataGridView, int decimales)
+
+        // Función para dibujar todos los textos y lineas del PDF excepto los encabezados
+        public static void DibujarBloqueTextoYLineas(XGraphics graph, XTextFormatter textFormatter, XFont font10, XFont font7, XFont font10N, XPen pen, XPen pen2, XPen pen3, PdfPage pdfPage,
+            string datoslblTituloTexto, string datostBoxMensaje, string datoslblMediaTodasOfertas, string datoslblMediaBajas, string datoslblMediaPorcienBajas, string datoslblMediaOfertasIncluidas,
+            string datoslblImporteBajaTemeraria, ref int startY)
         {
-            // Calcular el margen entre la tabla y este bloque de texto
-            int marginBetweenTableAndText = 5;
-            // The top rule of the block is drawn at the original startY, and the text starts 5
-            // points below it.
-            int startYFinal = startY + marginBetweenTableAndText;
+            // *** Pintar en el PDF ***
 
-            // Obtener los datos del ganador con más puntos en base a los totales en DataGridView
-            decimal maxPuntuacionTotal = -1;
-            string nombreLicitadorGanador = "";
-            string nifGanador = "";
-            decimal puntosPrecio = 0, puntosCAF = 0, puntosJV = 0;
+            // Pintar los textos (primera columna)
+            int startYAux = 5;
+            int posY = startY + startYAux;
+            textFormatter.DrawString(datoslblTituloTexto, font10, XBrushes.Black,
+            new XRect(35, posY, 270, pdfPage.Height.Point), XStringFormats.TopLeft); // Título
+            posY += 25;
+            textFormatter.DrawString(@"Se considerarán, en principio, desproporcionadas o temerarias las ofertas que se encuentren en los siguientes supuestos:", font7, XBrushes.Black,
+            new XRect(35, posY, 270, pdfPage.Height.Point), XStringFormats.TopLeft); // Mensaje pequeño
+            posY += 20;
+            textFormatter.DrawString(datostBoxMensaje, font7, XBrushes.Black,
+            new XRect(35, posY, 265, pdfPage.Height.Point), XStringFormats.TopLeft); // Importe
 
-            foreach (DataGridViewRow row in dataGridView.Rows)
-            {
-                if (row.Cells["Total Puntuación"]?.Value != null &&
-                    decimal.TryParse(row.Cells["Total Puntuación"].Value.ToString(), out decimal totalPuntos))
-                {
-                    // This uses the same strict "greater than" rule as the table highlight, so on
-                    // a tie the block describes the same, earlier row that is highlighted.
-                    if (totalPuntos > maxPuntuacionTotal)
-                    {
-                        maxPuntuacionTotal = totalPuntos;
-                        nombreLicitadorGanador = row.Cells["Licitador"]?.Value?.ToString() ?? "";
-                        nifGanador = row.Cells["NIF"]?.Value?.ToString() ?? "";
+            // Crear el contexto para medir el ancho del texto
+            XGraphics pdfGfx = XGraphics.CreateMeasureContext(new XSize((pdfPage.Width), (pdfPage.Height)),
+                                                              XGraphicsUnit.Point, XPageDirection.Downwards);
+            
+            // posY is both passed and updated in the call. The first value goes back 20 points so
+            // the numeric column starts level with the title on the left, and each following row
+            // adds 20 to it.
+            DibujarTextoDerecha(textFormatter, pdfGfx, pdfPage, font10, font10N, "Media de todas la ofertas:", datoslblMediaTodasOfertas, posY = posY - 20);
+            DibujarTextoDerecha(textFormatter, pdfGfx, pdfPage, font10, font10N, "Media de todas las bajas:", datoslblMediaBajas, posY = posY + 20);
+            DibujarTextoDerecha(textFormatter, pdfGfx, pdfPage, font10, font10N, "Media porcentual de todas las bajas:", datoslblMediaPorcienBajas, posY = posY + 20);
+            DibujarTextoDerecha(textFormatter, pdfGfx, pdfPage, font10, font10N, "Media de ofertas computables:", datoslblMediaOfertasIncluidas, posY = posY + 20);
+            DibujarTextoDerecha(textFormatter, pdfGfx, pdfPage, font10, font10N, "Importe a partir del cual es baja temeraria:", datoslblImporteBajaTemeraria, posY = posY + 20);
 
-                        // Obtener los puntos específicos para precio, CAF y JV
-                        puntosPrecio = row.Cells["Puntuación Precio"]?.Value != null ? Convert.ToDecimal(row.Cells["Puntuación Precio"].Value) : 0;
-                        // Convert.ToDecimal throws on non-numeric cell values. That exception ends
-                        // the whole report through the catch in GenerarPDF.
-                        puntosCAF = row.Cells["Puntuación CAF"]?.Value != null ? Convert.ToDecimal(row.Cells["Puntuación CAF"].Value) : 0;
-                        puntosJV = row.Cells["Puntuación JV"]?.Value != null ? Convert.ToDecimal(row.Cells["Puntuación JV"].Value) : 0;
-                    }
-                }
-            }
+            // Pintar las lineas una vez terminado
+            graph.DrawLine(pen, new XPoint(35, startY), new XPoint(565, startY));
+            graph.DrawLine(pen2, new XPoint(35, posY + 20), new XPoint(565, posY + 20));
+            graph.DrawLine(pen3, new XPoint(302, startY), new XPoint(302, posY + 20));
 
-            // Posicionar los cuadros de texto debajo de la tabla
-            textFormatter.DrawString("Licitador con mayor puntuación:", font10, XBrushes.Black,
-                                     new XRect(35, startYFinal, 270, pdfPage.Height.Point), XStringFormats.TopLeft);
-            // Recortar el texto si excede el ancho disponible de 400 puntos
-            string licitadorInfo = TruncateText(graph, nifGanador + " " + nombreLicitadorGanador, font10N, 400);
-
-            // Mostrar la cadena conbinado del NIF y Nombre del Licitador
-            textFormatter.DrawString(licitadorInfo
-                                       , font10N, XBrushes.Black,
-                                     new XRect(180, startYFinal, 600, pdfPage.Height.Point), XStringFormats.TopLeft);
-            // Each line of the block is 15 points high, so the five lines take 75 points.
-            startYFinal += 15;
-
-            textFormatter.DrawString("Puntuación Criterio Precio:", font10, XBrushes.Black,
-                                      new XRect(35, startYFinal, 270, pdfPage.Height.Point), XStringFormats.TopLeft);
-            textFormatter.DrawString(puntosPrecio.ToString("N" + decimales.ToString()), font10N, XBrushes.Black,
-                                     new XRect(180, startYFinal, 270, pdfPage.Height.Point), XStringFormats.TopLeft);
-            startYFinal += 15;
-
-            textFormatter.DrawString("Puntuación Criterios CAF:", font10, XBrushes.Black,
-                                      new XRect(35, startYFinal, 270, pdfPage.Height.Point), XStringFormats.TopLeft);
-            textFormatter.DrawString(puntosCAF.ToString("N" + decimales.ToString()), font10N, XBrushes.Black,
-                                     new XRect(180, startYFinal, 270, pdfPage.Height.Point), XStringFormats.TopLeft);
-            startYFinal += 15;
-
-            textFormatter.DrawString("Puntuación Criterios JV:", font10, XBrushes.Black,
-                                      new XRect(35, startYFinal, 270, pdfPage.Height.Point), XStringFormats.TopLeft);
-            textFormatter.DrawString(puntosJV.ToString("N" + decimales.ToString()), font10N, XBrushes.Black,
-                                     new XRect(180, startYFinal, 270, pdfPage.Height.Point), XStringFormats.TopLeft);
-            startYFinal += 15;
-
-            textFormatter.DrawString("Total Puntuación:", font10, XBrushes.Black,
-                                      new XRect(35, startYFinal, 270, pdfPage.Height.Point), XStringFormats.TopLeft);
-            // If no total parsed, this prints the -1 starting value.
-            textFormatter.DrawString(maxPuntuacionTotal.ToString("N" + decimales.ToString()), font10N, XBrushes.Black,
-                                     new XRect(180, startYFinal, 270, pdfPage.Height.Point), XStringFormats.TopLeft);
-            startYFinal += 15;
-
-            // Añadir una línea por encima y otra por debajo del texto
-            graph.DrawLine(pen, new XPoint(35, startY), new XPoint(565, startY));  // Línea superior
-            graph.DrawLine(pen2, new XPoint(35, startYFinal), new XPoint(565, startYFinal));  // Línea inferior
-
-            // Actualizar el startY al final de las líneas para poder añadir el gráfico después
-            startY = startYFinal + 5;
+            // Actualizar la posición Y
+            startY = posY + 20;
         }
 
-        /// <summary>
-        /// Función auxiliar para truncar el texto en caso de exceso de longitud
-        /// </summary>
-
-        public static string TruncateText(XGraphics graph, string text, XFont font, double maxWidth)
+        // Función para dibujar texto alineado a la derecha sin sobrescribir
+        private static void DibujarTextoDerecha(XTextFormatter textFormatter, XGraphics pdfGfx, PdfPage pdfPage, XFont font10, XFont font10N, string label, string value, int yPosition)
         {
-            double textWidth = graph.MeasureString(text, font).Width;
+            // Mostrar primero las label del texto de media            
+            textFormatter.DrawString(label, font10, XBrushes.Black, // Primero las label
+                new XRect(310, yPosition, pdfPage.Width.Point, pdfPage.Height.Point),
+                XStringFormats.TopLeft);
 
-            // Si el texto cabe dentro del ancho máximo, retornarlo directamente
-            if (textWidth <= maxWidth)
-            {
-                return text;
-            }
+            // Calcular el ancho del texto para alinearlo a la derecha            
+            XSize textSize = pdfGfx.MeasureString(value, font10N);
+            // The value is right-aligned against the 35-point margin. For example, a value 60
+            // points wide on a 595-point page starts at x = 500.
+            double rightAlignX = pdfPage.Width.Point - textSize.Width - 35; // Ajustado para el margen derecho (35 = margen exterior)
+            
 
-            // Truncar el texto si excede el ancho máximo
-            while (textWidth > maxWidth && text.Length > 0)
-            {
-                text = text.Substring(0, text.Length - 1); // Reducir el texto en un carácter
-                textWidth = graph.MeasureString(text + "...", font).Width; // Medir el texto truncado
-            }
-
-            return text + "...";
+            // Dibujar el texto alineado a la derecha
+            textFormatter.DrawString(value, font10N, XBrushes.Black,
+                new XRect(rightAlignX, yPosition, textSize.Width, pdfPage.Height.Point),
+                XStringFormats.TopLeft);
         }
 
+        // Función para dibujar el gráfico Chart de dataVisualization en el PDF
         public static void DibujarGraficoEnPDF(XGraphics graph, Chart chart, PdfPage pdfPage, XRect rect)
         {
-            // Configurar el fondo del gráfico y el PDF en color blanco
-            chart.ChartAreas[0].BackColor = Color.White;
-            chart.BackColor = Color.White;
+            // Configura el fondo del gráfico a blanco
+            chart.ChartAreas[0].BackColor = Color.White; 
+            chart.BackColor = Color.White; 
+            chart.BorderlineColor = Color.Black; 
 
-            // Borde del gráfico en negro
-            chart.BorderlineColor = Color.Black;
-
-            // Guardar el gráfico en un stream
-            using (MemoryStream chartStream = new MemoryStream())
+            // Guardar el gráfico como una imagen temporal
+            using (var ms = new MemoryStream())
             {
+                // Guardar el chart como PNG
+                chart.SaveImage(ms, ChartImageFormat.Png);
+                ms.Position = 0; // Leer la imagen desde el principio
 
-                // Guardar la imagen del gráfico en el stream
-                chart.SaveImage(chartStream, ChartImageFormat.Png);
-                chartStream.Position = 0; // Leer la imagen desde el principio
+                // Usar la imagen como fuente en el PDF
+                var img = XImage.FromStream(ms);
 
-                // Cargar la imagen del gráfico en el PDF
-                XImage chartImage = XImage.FromStream(chartStream);
-
-                // Dibujar la imagen del gráfico en el rectángulo indicado del PDF
-                graph.DrawImage(chartImage, rect);
+                // Dibujar la imagen en el PDF
+                graph.DrawImage(img, rect);
             }
 
-            // Restaurar el fondo original del gráfico
+            // Restablecer el color del fondo del chart para que siga igual en la app
             chart.ChartAreas[0].BackColor = Color.FromArgb(216, 225, 250);
             chart.BackColor = Color.FromArgb(216, 225, 250);
-
-            // Añadir el borde al gráfico en la interfaz
             chart.BorderlineDashStyle = ChartDashStyle.Solid;
             chart.BorderlineWidth = 1;
             chart.BorderlineColor = Color.FromArgb(173, 187, 238);
         }
-    }
 
-    /// <summary>
-    /// Holds one award criterion: its number, type, name, maximum points and formula text.
-    /// </summary>
-    public class Criterio
-    {
-        public int Numero { get; set; }
-        public string Tipo { get; set; }
-        public string Nombre { get; set; }
-        public decimal Puntos { get; set; }
-        public string Formula { get; set; }
-
-        /// <summary>
-        /// Lets a Criterio be created empty and filled through its setters.
-        /// </summary>
-        public Criterio() { } // Constructor sin parámetros
-
-        public Criterio(int numero, string tipo, string nombre, decimal puntos, string formula)
-        {
-            Numero = numero;
-            Tipo = tipo;
-            Nombre = nombre;
-            Puntos = puntos;
-            Formula = formula;
-        }
     }
 }
