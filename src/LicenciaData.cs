@@ -1,0 +1,10 @@
+using System;
+
+namespace LicitEval
+{
+    public class LicenciaData
+    {
+        public DateTime FechaInstalacion { get; set; }
+        public bool EstaActivada { get; set; }
+    }
+}
