@@ -36,7 +36,7 @@ namespace LicitEval
 
                 // Fuente a tamaño 10 para pintar los textos
                 XFont font10 = new XFont("Arial", 10, XFontStyle.Regular);
-                XFont font7 = new XFont("Arial", 8, XFontStyle.Regular);
+                XFont font8 = new XFont("Arial", 8, XFontStyle.Regular);
                 XFont font10N = new XFont("Arial", 10, XFontStyle.Bold);
                 XFont font8N = new XFont("Arial", 8, XFontStyle.Bold);
                 XFont font7Fecha = new XFont("Arial", 7, XFontStyle.Regular);
@@ -128,7 +128,7 @@ namespace LicitEval
                     // startY is passed by reference and comes back one row below the last drawn
                     // row, which is where the summary block is placed in the branches that stay on
                     // page one.
-                    DibujarTabla(dataGridView, gfx, newGraph, font8N, font7, pen, startX, ref startY, rowHeight, columnWidths, columnAlignments, decimales, numeroFilas);
+                    DibujarTabla(dataGridView, gfx, newGraph, font8N, font8, pen, startX, ref startY, rowHeight, columnWidths, columnAlignments, decimales, numeroFilas);
 
                 // The layout depends on the row count. Up to 23 rows, everything goes on one page.
                 // From 24 to 35, the summary stays on page one and the chart moves to page two.
@@ -137,7 +137,7 @@ namespace LicitEval
                 if (numeroFilas <= 23)
                 {
                     // Dibujar el cuadro de texto y datos numericos a la derecha
-                    DibujarBloqueTextoYLineas(gfx, tf, font10, font7, font10N, pen, pen, pen, page, datoslblTituloTexto, datostBoxMensaje, datoslblMediaTodasOfertas, datoslblMediaBajas,
+                    DibujarBloqueTextoYLineas(gfx, tf, font10, font8, font10N, pen, pen, pen, page, datoslblTituloTexto, datostBoxMensaje, datoslblMediaTodasOfertas, datoslblMediaBajas,
                         datoslblMediaPorcienBajas, datoslblMediaOfertasIncluidas, datoslblImporteBajaTemeraria, ref startY);
 
                     // Muestra del gráfico primer cuadrante
@@ -149,7 +149,7 @@ namespace LicitEval
                 else if(numeroFilas > 23 && numeroFilas < 36)
                 {
                     // Dibujar el cuadro de texto y datos numericos a la derecha
-                    DibujarBloqueTextoYLineas(gfx, tf, font10, font7, font10N, pen, pen, pen, page, datoslblTituloTexto, datostBoxMensaje, datoslblMediaTodasOfertas, datoslblMediaBajas,
+                    DibujarBloqueTextoYLineas(gfx, tf, font10, font8, font10N, pen, pen, pen, page, datoslblTituloTexto, datostBoxMensaje, datoslblMediaTodasOfertas, datoslblMediaBajas,
                         datoslblMediaPorcienBajas, datoslblMediaOfertasIncluidas, datoslblImporteBajaTemeraria, ref startY);
 
                     // Muestra del gráfico primer cuadrante
@@ -177,7 +177,7 @@ namespace LicitEval
                     startY = 40;
 
                     // Dibujar el cuadro de texto y datos numericos a la derecha
-                    DibujarBloqueTextoYLineas(newGraph, tf2, font10, font7, font10N, pen, pen, pen, newPage, datoslblTituloTexto, datostBoxMensaje, datoslblMediaTodasOfertas, datoslblMediaBajas,
+                    DibujarBloqueTextoYLineas(newGraph, tf2, font10, font8, font10N, pen, pen, pen, newPage, datoslblTituloTexto, datostBoxMensaje, datoslblMediaTodasOfertas, datoslblMediaBajas,
                         datoslblMediaPorcienBajas, datoslblMediaOfertasIncluidas, datoslblImporteBajaTemeraria, ref startY);
 
                     // Espacio
@@ -196,7 +196,7 @@ namespace LicitEval
 
                     // Dibujar el cuadro de texto y datos numericos a la derecha
                     startY = ((numeroFilas - 46) * rowHeight) + 60;
-                    DibujarBloqueTextoYLineas(newGraph, tf3, font10, font7, font10N, pen, pen, pen, newPage, datoslblTituloTexto, datostBoxMensaje, datoslblMediaTodasOfertas, datoslblMediaBajas,
+                    DibujarBloqueTextoYLineas(newGraph, tf3, font10, font8, font10N, pen, pen, pen, newPage, datoslblTituloTexto, datostBoxMensaje, datoslblMediaTodasOfertas, datoslblMediaBajas,
                         datoslblMediaPorcienBajas, datoslblMediaOfertasIncluidas, datoslblImporteBajaTemeraria, ref startY);
 
                     // Espacio
@@ -397,25 +397,25 @@ namespace LicitEval
                     {
                         // The Admitido cell may hold "True" or "False". Anything that does not
                         // parse as a bool is shown unchanged.
-                        if (bool.TryParse(cellValueString, out bool isBoolean))
+                        if (bool.TryParse(cellValueString, out bool boolValue))
                         {
-                            cellValueString = isBoolean ? "Sí" : "No";
+                            cellValueString = boolValue ? "Sí" : "No";
                         }
                     }
                     // Amounts are always shown with two decimals. Only the percentage follows the
                     // configured decimal count.
                     if (dataGridView.Columns[col].Name == "Oferta" || dataGridView.Columns[col].Name == "Baja") // ** Primero cuando son oferta o baja
                     {
-                        if (decimal.TryParse(cellValueString, out decimal isDecimal))
+                        if (decimal.TryParse(cellValueString, out decimal decimalValue))
                         {
-                            cellValueString = isDecimal.ToString("#,0.00"); // Dos decimales fijo
+                            cellValueString = decimalValue.ToString("#,0.00"); // Dos decimales fijo
                         }
                     }
                     else if(dataGridView.Columns[col].Name == "% Baja")
                     {
-                        if (decimal.TryParse(cellValueString, out decimal isDecimal))
+                        if (decimal.TryParse(cellValueString, out decimal decimalValue))
                         {
-                            cellValueString = isDecimal.ToString("N" + decimales); // Decimales configurados
+                            cellValueString = decimalValue.ToString("N" + decimales); // Decimales configurados
                         }
                     }
 
@@ -495,7 +495,7 @@ namespace LicitEval
         }
 
         // Función para dibujar todos los textos y lineas del PDF excepto los encabezados
-        public static void DibujarBloqueTextoYLineas(XGraphics graph, XTextFormatter textFormatter, XFont font10, XFont font7, XFont font10N, XPen pen, XPen pen2, XPen pen3, PdfPage pdfPage,
+        public static void DibujarBloqueTextoYLineas(XGraphics graph, XTextFormatter textFormatter, XFont font10, XFont font8, XFont font10N, XPen pen, XPen pen2, XPen pen3, PdfPage pdfPage,
             string datoslblTituloTexto, string datostBoxMensaje, string datoslblMediaTodasOfertas, string datoslblMediaBajas, string datoslblMediaPorcienBajas, string datoslblMediaOfertasIncluidas,
             string datoslblImporteBajaTemeraria, ref int startY)
         {
@@ -507,10 +507,10 @@ namespace LicitEval
             textFormatter.DrawString(datoslblTituloTexto, font10, XBrushes.Black,
             new XRect(35, posY, 270, pdfPage.Height.Point), XStringFormats.TopLeft); // Título
             posY += 25;
-            textFormatter.DrawString(@"Se considerarán, en principio, desproporcionadas o temerarias las ofertas que se encuentren en los siguientes supuestos:", font7, XBrushes.Black,
+            textFormatter.DrawString(@"Se considerarán, en principio, desproporcionadas o temerarias las ofertas que se encuentren en los siguientes supuestos:", font8, XBrushes.Black,
             new XRect(35, posY, 270, pdfPage.Height.Point), XStringFormats.TopLeft); // Mensaje pequeño
             posY += 20;
-            textFormatter.DrawString(datostBoxMensaje, font7, XBrushes.Black,
+            textFormatter.DrawString(datostBoxMensaje, font8, XBrushes.Black,
             new XRect(35, posY, 265, pdfPage.Height.Point), XStringFormats.TopLeft); // Importe
 
             // Crear el contexto para medir el ancho del texto

@@ -24,26 +24,26 @@ namespace LicitEval
                 PdfDocument pdfDocument = new PdfDocument();
                 PdfPage pdfPage = pdfDocument.AddPage();
                 XGraphics graph = XGraphics.FromPdfPage(pdfPage);
-                XFont descripcionPDF = new XFont("Arial", 10);
+                XFont font10 = new XFont("Arial", 10);
                 XFont fontCeldas = new XFont("Arial", 8);
-                XFont normalFont = new XFont("Arial", 10, XFontStyle.Bold);
-                XFont font8 = new XFont("Arial", 8, XFontStyle.Bold);
+                XFont font10N = new XFont("Arial", 10, XFontStyle.Bold);
+                XFont font8N = new XFont("Arial", 8, XFontStyle.Bold);
                 XFont font12N = new XFont("Arial", 12, XFontStyle.Bold);
                 XFont font16N = new XFont("Arial", 16, XFontStyle.Bold);
                 XTextFormatter tf = new XTextFormatter(graph);
                 XPen pen = new XPen(XColors.Black, 0.5);
 
-                tf.DrawString("Fecha: " + DateTime.Now.ToString("dd/MM/yyyy"), descripcionPDF, XBrushes.Black, new XRect(35, 820, pdfPage.Width.Point, pdfPage.Height.Point), XStringFormats.TopLeft);
-                DataPdfPuntos.DibujarEncabezadoYPictureBox(graph, tf, pictureBoxEscudo, lblOrganismo.Text, tBoxExpediente.Text, tBoxDescripcion.Text, tBoxPBL.Text, tBoxLicitadoresAdmitidos.Text, tBoxPuntosPrecio.Text, descripcionPDF, normalFont, font12N, font16N, pdfPage, "Informe puntuación otros criterios.");
+                tf.DrawString("Fecha: " + DateTime.Now.ToString("dd/MM/yyyy"), font10, XBrushes.Black, new XRect(35, 820, pdfPage.Width.Point, pdfPage.Height.Point), XStringFormats.TopLeft);
+                DataPdfPuntos.DibujarEncabezadoYPictureBox(graph, tf, pictureBoxEscudo, lblOrganismo.Text, tBoxExpediente.Text, tBoxDescripcion.Text, tBoxPBL.Text, tBoxLicitadoresAdmitidos.Text, tBoxPuntosPrecio.Text, font10, font10N, font12N, font16N, pdfPage, "Informe puntuación otros criterios.");
 
                 int rowHeight = 13;
                 int startY = 200;
 
                 // Tabla de criterios: las anchuras suman 530 puntos, de X 35 a 565.
-                graph.DrawString("Criterios", normalFont, XBrushes.Black, new XRect(35, startY, 530, rowHeight), XStringFormats.TopLeft);
+                graph.DrawString("Criterios", font10N, XBrushes.Black, new XRect(35, startY, 530, rowHeight), XStringFormats.TopLeft);
                 startY += rowHeight + 2;
                 int[] anchosCriterios = { 30, 90, 200, 50, 160 };
-                DibujarFila(graph, new[] { "Nº", "Tipo", "Nombre", "Puntos", "Fórmula" }, anchosCriterios, font8, pen, startY, rowHeight);
+                DibujarFila(graph, new[] { "Nº", "Tipo", "Nombre", "Puntos", "Fórmula" }, anchosCriterios, font8N, pen, startY, rowHeight);
                 startY += rowHeight;
                 foreach (Criterio criterio in listaCriterios)
                 {
@@ -60,7 +60,7 @@ namespace LicitEval
                     anchos[j] = 530 / anchos.Length;
                     encabezados[j] = dataGridView.Columns[j].HeaderText;
                 }
-                DibujarFila(graph, encabezados, anchos, font8, pen, startY, rowHeight);
+                DibujarFila(graph, encabezados, anchos, font8N, pen, startY, rowHeight);
                 startY += rowHeight;
 
                 foreach (DataGridViewRow fila in dataGridView.Rows)
@@ -73,7 +73,7 @@ namespace LicitEval
                         pdfPage = pdfDocument.AddPage();
                         graph = XGraphics.FromPdfPage(pdfPage);
                         startY = 35;
-                        DibujarFila(graph, encabezados, anchos, font8, pen, startY, rowHeight);
+                        DibujarFila(graph, encabezados, anchos, font8N, pen, startY, rowHeight);
                         startY += rowHeight;
                     }
 

@@ -30,16 +30,15 @@ namespace LicitEval
                 int numeroDecimales = DataVariables.ObtenerNumeroDecimales();
                 // Comprobamos la cantidad de filas del DataGridView introducido, cuando la cantidad de filas sea > 23
                 // se añadirá una segunda página al documento.
-                int filaPaginador = dataGridView.Rows.Count;
+                int numeroFilas = dataGridView.Rows.Count;
 
                 PdfDocument pdfDocument = new PdfDocument();
                 PdfPage pdfPage = pdfDocument.AddPage();
                 XGraphics firstPageGraph = XGraphics.FromPdfPage(pdfPage);
-                XFont descripcionPDF = new XFont("Arial", 10);
-                XFont htmlTest = new XFont("Arial", 8);
-                XFont normalFont = new XFont("Arial", 10, XFontStyle.Bold);
-                XFont font8 = new XFont("Arial", 8, XFontStyle.Bold);
-                XFont font7 = new XFont("Arial", 7);
+                XFont font10 = new XFont("Arial", 10);
+                XFont font8 = new XFont("Arial", 8);
+                XFont font10N = new XFont("Arial", 10, XFontStyle.Bold);
+                XFont font8N = new XFont("Arial", 8, XFontStyle.Bold);
                 XFont font12N = new XFont("Arial", 12, XFontStyle.Bold);
                 XFont font16N = new XFont("Arial", 16, XFontStyle.Bold);
                 XTextFormatter tf = new XTextFormatter(firstPageGraph);
@@ -71,10 +70,10 @@ namespace LicitEval
                 // The date goes in at Y 820, near the bottom edge of an A4 page (about 842 points
                 // tall), so it sits below the table, text block and chart instead of competing
                 // with them.
-                tf.DrawString("Fecha: " + fechaActual, descripcionPDF, XBrushes.Black, new XRect(35, 820, pdfPage.Width.Point, pdfPage.Height.Point), XStringFormats.TopLeft);
+                tf.DrawString("Fecha: " + fechaActual, font10, XBrushes.Black, new XRect(35, 820, pdfPage.Width.Point, pdfPage.Height.Point), XStringFormats.TopLeft);
 
                 // Llamar a la función para dibujar el encabezado y la imagen
-                DibujarEncabezadoYPictureBox(firstPageGraph, tf, pictureBoxEscudo, datoslblOrganismo, datostBoxExpediente, datostBoxDescripcion, datostBoxPBL, datostBoxLicitadoresAdmitidos, datostBoxPuntosPrecio, descripcionPDF, normalFont, font12N, font16N, pdfPage);
+                DibujarEncabezadoYPictureBox(firstPageGraph, tf, pictureBoxEscudo, datoslblOrganismo, datostBoxExpediente, datostBoxDescripcion, datostBoxPBL, datostBoxLicitadoresAdmitidos, datostBoxPuntosPrecio, font10, font10N, font12N, font16N, pdfPage);
 
                 string datosDataGridView = ObtenerDatosDataGridView(dataGridView);
 
@@ -111,7 +110,7 @@ namespace LicitEval
                 // 23 rows is the point where the first page no longer has room for the table plus
                 // the formula text and the chart. Above it, a second page is added here before the
                 // table is drawn, because DibujarTabla may need it.
-                if (filaPaginador > 23)
+                if (numeroFilas > 23)
                 {
                     secondPage = pdfDocument.AddPage();
                     secondPageGraph = XGraphics.FromPdfPage(secondPage);
@@ -120,15 +119,15 @@ namespace LicitEval
 
                 // startY is passed by reference and comes back just below the last row drawn, so
                 // the text block in the ≤23 and 24–35 cases starts right under the table.
-                DibujarTabla(dataGridView, firstPageGraph, secondPageGraph, font8, htmlTest, pen, startX, ref startY, rowHeight, columnWidths, columnAlignments, numeroDecimales, filaPaginador);
+                DibujarTabla(dataGridView, firstPageGraph, secondPageGraph, font8N, font8, pen, startX, ref startY, rowHeight, columnWidths, columnAlignments, numeroDecimales, numeroFilas);
 
                 // The four layouts, by row count: up to 23 everything stays on page one; 24–35
                 // keeps the text on page one and moves the chart to page two; 36–46 moves both
                 // text and chart to page two; above 46 the table itself continues on page two and
                 // the text follows it there.
-                if (filaPaginador <= 23)
+                if (numeroFilas <= 23)
                 {
-                    DibujarBloqueTextoYLineas(firstPageGraph, tf, descripcionPDF, htmlTest, normalFont, pen, pen, pen, pdfPage, datoslblTextosTipoFormula, datoslblTextosFormulas, ref startY);
+                    DibujarBloqueTextoYLineas(firstPageGraph, tf, font10, font8, font10N, pen, pen, pen, pdfPage, datoslblTextosTipoFormula, datoslblTextosFormulas, ref startY);
 
                     // The chart starts 20 points below the 110-point text block. With 23 rows the
                     // table ends at 200 + 24·13 = 512, the block at 512 + 5 + 15 + 110 = 642, and
@@ -136,16 +135,16 @@ namespace LicitEval
                     XRect rect = new XRect(25, startY + 20, 550, 170);
                     DibujarGraficoEnPDF(firstPageGraph, chart, pdfPage, rect);
                 }
-                else if(filaPaginador > 23 && filaPaginador < 36)
+                else if(numeroFilas > 23 && numeroFilas < 36)
                 {
-                    DibujarBloqueTextoYLineas(firstPageGraph, tf, descripcionPDF, htmlTest, normalFont, pen, pen, pen, pdfPage, datoslblTextosTipoFormula, datoslblTextosFormulas, ref startY);
+                    DibujarBloqueTextoYLineas(firstPageGraph, tf, font10, font8, font10N, pen, pen, pen, pdfPage, datoslblTextosTipoFormula, datoslblTextosFormulas, ref startY);
 
                     XRect rect = new XRect(25, 40, 550, 170);
                     DibujarGraficoEnPDF(secondPageGraph, chart, secondPage, rect);
                 }
-                else if (filaPaginador >= 36 && filaPaginador <= 46)
+                else if (numeroFilas >= 36 && numeroFilas <= 46)
                 {
-                    // secondPageGraph already exists here, since filaPaginador is above 23, so the
+                    // secondPageGraph already exists here, since numeroFilas is above 23, so the
                     // null check below never creates a page in this range.
                     XTextFormatter tf2 = new XTextFormatter(secondPageGraph);
 
@@ -158,21 +157,21 @@ namespace LicitEval
                     // The table fills page one in this range, so the text block restarts near the
                     // top of page two rather than continuing from the table's startY.
                     startY = 40;
-                    DibujarBloqueTextoYLineas(secondPageGraph, tf2, descripcionPDF, htmlTest, normalFont, pen, pen, pen, secondPage, datoslblTextosTipoFormula, datoslblTextosFormulas, ref startY);
+                    DibujarBloqueTextoYLineas(secondPageGraph, tf2, font10, font8, font10N, pen, pen, pen, secondPage, datoslblTextosTipoFormula, datoslblTextosFormulas, ref startY);
                     startY += 20; // Increment Y position for the next block
 
                     XRect rect = new XRect(25, startY, 550, 170);
                     DibujarGraficoEnPDF(secondPageGraph, chart, secondPage, rect);
                 }
-                else if (filaPaginador > 46)
+                else if (numeroFilas > 46)
                 {
                     XTextFormatter tf2 = new XTextFormatter(secondPageGraph);
 
                     // Page two holds the rows beyond 46, starting under a header at Y 35. For 50
                     // rows: (50 - 46)·13 + 60 = 112, roughly the end of that continued table, with
                     // 13 points of margin.
-                    startY = (filaPaginador - 46) * rowHeight + 60; // Adjust Y position for additional rows
-                    DibujarBloqueTextoYLineas(secondPageGraph, tf2, descripcionPDF, htmlTest, normalFont, pen, pen, pen, secondPage, datoslblTextosTipoFormula, datoslblTextosFormulas, ref startY);
+                    startY = (numeroFilas - 46) * rowHeight + 60; // Adjust Y position for additional rows
+                    DibujarBloqueTextoYLineas(secondPageGraph, tf2, font10, font8, font10N, pen, pen, pen, secondPage, datoslblTextosTipoFormula, datoslblTextosFormulas, ref startY);
                     startY += 20; // Increment Y position for the next block
 
                     XRect rect = new XRect(25, startY, 550, 170);
@@ -437,7 +436,7 @@ namespace LicitEval
         /// Draws the tender type and formula text in a fixed 110-point block between two rules. On
         /// return startY is the Y of the lower rule, so callers place the chart relative to it.
         /// </summary>
-        public static void DibujarBloqueTextoYLineas(XGraphics graph, XTextFormatter textFormatter, XFont font10, XFont font7, XFont font10N, XPen pen, XPen pen2, XPen pen3, PdfPage pdfPage, string datoslblTextosTipoFormula, string datoslblTextosFormulas, ref int startY)
+        public static void DibujarBloqueTextoYLineas(XGraphics graph, XTextFormatter textFormatter, XFont font10, XFont font8, XFont font10N, XPen pen, XPen pen2, XPen pen3, PdfPage pdfPage, string datoslblTextosTipoFormula, string datoslblTextosFormulas, ref int startY)
         {
             int offsetY = 5;
             int baseY = startY + offsetY;
@@ -448,7 +447,7 @@ namespace LicitEval
 
             baseY += 15;
             // The formula text is allotted 110 points, down to the lower rule.
-            textFormatter.DrawString(datoslblTextosFormulas, font7, XBrushes.Black, new XRect(35, baseY, pdfPage.Width.Point, 110), XStringFormats.TopLeft);
+            textFormatter.DrawString(datoslblTextosFormulas, font8, XBrushes.Black, new XRect(35, baseY, pdfPage.Width.Point, 110), XStringFormats.TopLeft);
 
             // Dibujar línea en la página
             graph.DrawLine(pen, new XPoint(35, startY), new XPoint(565, startY));
@@ -465,14 +464,14 @@ namespace LicitEval
             chart.BackColor = Color.White;
             chart.BorderlineColor = Color.Black;
 
-            using (MemoryStream g = new MemoryStream())
+            using (MemoryStream ms = new MemoryStream())
             {
                 // Guardar el gráfico como imagen PNG en un stream de memoria
-                chart.SaveImage(g, ChartImageFormat.Png);
-                g.Position = 0; // Leer la imagen desde el principio
+                chart.SaveImage(ms, ChartImageFormat.Png);
+                ms.Position = 0; // Leer la imagen desde el principio
 
                 // Crear una imagen XImage desde el stream
-                XImage chartXImage = XImage.FromStream(g);
+                XImage chartXImage = XImage.FromStream(ms);
 
                 // Dibujar la imagen en el PDF en la posición y tamaño especificados
                 graph.DrawImage(chartXImage, rect);

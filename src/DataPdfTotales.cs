@@ -50,7 +50,7 @@ namespace LicitEval
             try
             {
                 int decimales = DataVariables.ObtenerNumeroDecimales();
-                int numerorowsdataGridView = dataGridView.Rows.Count;
+                int numeroFilas = dataGridView.Rows.Count;
 
                 PdfDocument pdfDoc = new PdfDocument();
 
@@ -134,7 +134,7 @@ namespace LicitEval
 
                 // Any grid with more than 23 rows needs a second page for the chart, so the page
                 // is created here. DibujarTabla and the branches below draw on graph2.
-                if (numerorowsdataGridView > 23)
+                if (numeroFilas > 23)
                 {
                     pdfPage2 = pdfDoc.AddPage();
                     graph2 = XGraphics.FromPdfPage(pdfPage2);
@@ -144,11 +144,11 @@ namespace LicitEval
 
                 // startY is passed by ref and comes back just below the last drawn row. The first
                 // two branches below continue from that value.
-                DibujarTabla(dataGridView, graph, graph2, font8N, font8, pen, startX, ref startY, rowHeight, columnWidths, columnAlignments, decimales, numerorowsdataGridView);
+                DibujarTabla(dataGridView, graph, graph2, font8N, font8, pen, startX, ref startY, rowHeight, columnWidths, columnAlignments, decimales, numeroFilas);
 
                 // Para añadir siempre en el caso de hasta 23 filas del datagridview
 
-                if (numerorowsdataGridView <= 23)
+                if (numeroFilas <= 23)
                 {
                     // Dibujar los cuadros de texto y líneas debajo
                     DibujarBloqueTextoYLineas(graph, textFormatter, font10, font8, font10N, pen, pen, pen, pdfPage, datoslblTextosTipoFormula, datoslblTextosFormulas, ref startY, dataGridView, decimales);
@@ -158,7 +158,7 @@ namespace LicitEval
                     // The chart goes 20 points below the winner block on the same page.
                     DibujarGraficoEnPDF(graph, chart, pdfPage, rectChart);
                 }
-                else if (numerorowsdataGridView > 23 && numerorowsdataGridView < 36)
+                else if (numeroFilas > 23 && numeroFilas < 36)
                 {
                     // Dibujar los cuadros de texto y líneas debajo
                     DibujarBloqueTextoYLineas(graph, textFormatter, font10, font8, font10N, pen, pen, pen, pdfPage, datoslblTextosTipoFormula, datoslblTextosFormulas, ref startY, dataGridView, decimales);
@@ -168,7 +168,7 @@ namespace LicitEval
                     // The block stays on page 1 while the chart goes to the top of page 2.
                     DibujarGraficoEnPDF(graph2, chart, pdfPage2, rectChart);
                 }
-                else if (numerorowsdataGridView >= 36 && numerorowsdataGridView <= 46)
+                else if (numeroFilas >= 36 && numeroFilas <= 46)
                 {
                     XTextFormatter textFormatter2 = new XTextFormatter(graph2);
                     if (pdfPage2 == null)
@@ -187,13 +187,13 @@ namespace LicitEval
                     XRect rectChart = new XRect(25, startY, 550, 170);  // Define las coordenadas y el tamaño del rectángulo
                     DibujarGraficoEnPDF(graph2, chart, pdfPage2, rectChart);
                 }
-                else if (numerorowsdataGridView > 46)
+                else if (numeroFilas > 46)
                 {
                     XTextFormatter textFormatter2 = new XTextFormatter(graph2);
                     // With more than 46 rows, the table on page 2 ends lower the more rows there
                     // are. For example, 50 rows give (50 - 46) * 13 + 60 = 112 as the top of the
                     // winner block.
-                    startY = (numerorowsdataGridView - 46) * rowHeight + 60;   // Ajusta el margen para el gráfico
+                    startY = (numeroFilas - 46) * rowHeight + 60;   // Ajusta el margen para el gráfico
 
                     // Dibujar los cuadros de texto y líneas debajo
                     DibujarBloqueTextoYLineas(graph2, textFormatter2, font10, font8, font10N, pen, pen, pen, pdfPage2, datoslblTextosTipoFormula, datoslblTextosFormulas, ref startY, dataGridView, decimales);
@@ -472,7 +472,7 @@ namespace LicitEval
             return texto;
         }
         public static void DibujarBloqueTextoYLineas(XGraphics graph, XTextFormatter textFormatter,
-                                              XFont font10, XFont font7, XFont font10N,
+                                              XFont font10, XFont font8, XFont font10N,
                                               XPen pen, XPen pen2, XPen pen3,
                                               PdfPage pdfPage,
                                               string datoslblTextosTipoFormula, string datoslblTextosFormulas,

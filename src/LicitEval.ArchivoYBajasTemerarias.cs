@@ -757,12 +757,11 @@ namespace LicitEval
                         decimal mediaOfertasIncluidas;
                         mediaOfertasIncluidas = 0;
                         // Ofertas que superan la media + 10%
-                        List<decimal> ofertasMenoresQueMedia10 = ofertas.Where(o => o > media + (media * 0.1m)).ToList();
+                        List<decimal> ofertasMayoresQueMedia10 = ofertas.Where(o => o > media + (media * 0.1m)).ToList();
 
                         // Rule for four or more bidders: offers more than 10% above the overall
-                        // mean are left out of the reference mean. The list name notwithstanding,
-                        // it holds the offers that exceed mean + 10%.
-                        if (ofertasMenoresQueMedia10.Any())
+                        // mean are left out of the reference mean.
+                        if (ofertasMayoresQueMedia10.Any())
                         {
                             // Filtrar ofertas que están por debajo o cerca del 10% por encima de la media
                             List<decimal> ofertasFiltradas = ofertas.Where(o => o <= media + (media * 0.1m)).ToList();

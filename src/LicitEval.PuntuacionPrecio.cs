@@ -358,7 +358,7 @@ namespace LicitEval
         {
             // Intentar obtener los valores de los TextBox
             if (decimal.TryParse(tBoxPuntosPrecio.Text, out decimal puntos) &&
-                decimal.TryParse(tbPuntuacionMinima.Text, out decimal puntuacionMaxima) && puntuacionMaxima != 0 && // puntuacionMaxima
+                decimal.TryParse(tbPuntuacionMinima.Text, out decimal valorK) && valorK != 0 &&
                 decimal.TryParse(tBoxPBL.Text, out decimal pbl) && pbl != 0)
             {
                 // Buscar la baja máxima entre todos los licitadores en porcentaje directo
@@ -379,10 +379,10 @@ namespace LicitEval
                     }
                 }
 
-                // Ajustar la puntuación máxima en base al valor de la baja máxima y el valor de K
-                if (bajaMaxima > (1 / puntuacionMaxima))
+                // Ajustar el valor de K en base al valor de la baja máxima
+                if (bajaMaxima > (1 / valorK))
                 {
-                    puntuacionMaxima = 1 / bajaMaxima;
+                    valorK = 1 / bajaMaxima;
                 }
 
                 // Calcular las puntuaciones para cada licitador
@@ -397,7 +397,7 @@ namespace LicitEval
 
                         // Without the cap, score = puntos × (baja / PBL) × K. Example: baja
                         // 10.000, PBL 100.000, K 5 and 60 points give 30.
-                        decimal puntuacion = puntos * bajaLicitador * puntuacionMaxima;
+                        decimal puntuacion = puntos * bajaLicitador * valorK;
                         fila.Cells["Puntuación"].Value = puntuacion.ToString();
                     }
                 }
@@ -416,13 +416,13 @@ namespace LicitEval
         private void ActualizarValorK()
         {
             // Intenta convertir el texto de tbPuntuacionMinima en un valor decimal
-            if (decimal.TryParse(tbPuntuacionMinima.Text, out decimal puntuacionMaxima) && puntuacionMaxima != 0) // Evitar divisiones por cero
+            if (decimal.TryParse(tbPuntuacionMinima.Text, out decimal valorK) && valorK != 0) // Evitar divisiones por cero
             {
                 // Calcular la baja máxima siguiendo la lógica original de CalcularPuntosPrecioValorK
-                decimal BajaMaxima = 1 / puntuacionMaxima * 100;
+                decimal bajaMaxima = 1 / valorK * 100;
 
                 // Actualizar el texto de la etiqueta
-                lblTextoK.Text = $"Rango de bajas entre 0 y {BajaMaxima:0.##}%";
+                lblTextoK.Text = $"Rango de bajas entre 0 y {bajaMaxima:0.##}%";
             }
             else
             {

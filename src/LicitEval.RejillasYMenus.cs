@@ -320,9 +320,9 @@ namespace LicitEval
             if (e.RowIndex == -1 && e.ColumnIndex >= 0) // Fila de cabecera
             {
 
-                // The brush uses the header ForeColor, despite its name, because it is the brush
+                // The brush uses the header ForeColor, because it is the brush
                 // used to draw the text.
-                using (Brush backColorBrush = new SolidBrush(dataGridView1.ColumnHeadersDefaultCellStyle.ForeColor))
+                using (Brush foreColorBrush = new SolidBrush(dataGridView1.ColumnHeadersDefaultCellStyle.ForeColor))
                 using (StringFormat sf = new StringFormat())
                 {
                     sf.Alignment = StringAlignment.Center;
@@ -333,7 +333,7 @@ namespace LicitEval
 
                     // Fondo y texto estilizados
                     e.PaintBackground(e.CellBounds, true);
-                    e.Graphics.DrawString(e.Value?.ToString(), e.CellStyle.Font, backColorBrush, e.CellBounds, sf);
+                    e.Graphics.DrawString(e.Value?.ToString(), e.CellStyle.Font, foreColorBrush, e.CellBounds, sf);
 
                     // Handled = true stops the default painting, so without it the grid would draw
                     // the header again over this text.
@@ -345,7 +345,7 @@ namespace LicitEval
             if (e.RowIndex == -1 && e.ColumnIndex >= 0) // Fila de cabecera
             {
 
-                using (Brush backColorBrush = new SolidBrush(dataGridView1.ColumnHeadersDefaultCellStyle.ForeColor))
+                using (Brush foreColorBrush = new SolidBrush(dataGridView1.ColumnHeadersDefaultCellStyle.ForeColor))
                 using (StringFormat sf = new StringFormat())
                 {
                     sf.Alignment = e.Value?.ToString() == "Oferta" || e.Value?.ToString() == "Baja" || e.Value?.ToString() == "Admitido" || e.Value?.ToString() == "% Baja" || e.Value?.ToString() == "Oferta Temeraria" ? StringAlignment.Center : StringAlignment.Near; // Centrar los títulos de las columnas numéricas
@@ -356,7 +356,7 @@ namespace LicitEval
 
                     // Fondo y texto estilizados
                     e.PaintBackground(e.CellBounds, true);
-                    e.Graphics.DrawString(e.Value?.ToString(), e.CellStyle.Font, backColorBrush, e.CellBounds, sf);
+                    e.Graphics.DrawString(e.Value?.ToString(), e.CellStyle.Font, foreColorBrush, e.CellBounds, sf);
 
                     e.Handled = true;
                 }
@@ -837,7 +837,7 @@ namespace LicitEval
             if (e.RowIndex == -1 && e.ColumnIndex >= 0) // Fila de cabecera
             {
 
-                using (Brush backColorBrush = new SolidBrush(dataGridView2.ColumnHeadersDefaultCellStyle.ForeColor))
+                using (Brush foreColorBrush = new SolidBrush(dataGridView2.ColumnHeadersDefaultCellStyle.ForeColor))
                 using (StringFormat sf = new StringFormat())
                 {
                     sf.Alignment = StringAlignment.Center;
@@ -848,7 +848,7 @@ namespace LicitEval
 
                     // Fondo y texto estilizados
                     e.PaintBackground(e.CellBounds, true);
-                    e.Graphics.DrawString(e.Value?.ToString(), e.CellStyle.Font, backColorBrush, e.CellBounds, sf);
+                    e.Graphics.DrawString(e.Value?.ToString(), e.CellStyle.Font, foreColorBrush, e.CellBounds, sf);
 
                     e.Handled = true;
                 }
@@ -858,7 +858,7 @@ namespace LicitEval
             if (e.RowIndex == -1 && e.ColumnIndex >= 0) // Fila de cabecera
             {
 
-                using (Brush backColorBrush = new SolidBrush(dataGridView2.ColumnHeadersDefaultCellStyle.ForeColor))
+                using (Brush foreColorBrush = new SolidBrush(dataGridView2.ColumnHeadersDefaultCellStyle.ForeColor))
                 using (StringFormat sf = new StringFormat())
                 {
                     sf.Alignment = e.Value?.ToString() == "Oferta" || e.Value?.ToString() == "Baja" || e.Value?.ToString() == "% Baja" || e.Value?.ToString() == "Puntuación" ? StringAlignment.Center : StringAlignment.Near; // Centrar los títulos de las columnas numéricas
@@ -869,7 +869,7 @@ namespace LicitEval
 
                     // Fondo y texto estilizados
                     e.PaintBackground(e.CellBounds, true);
-                    e.Graphics.DrawString(e.Value?.ToString(), e.CellStyle.Font, backColorBrush, e.CellBounds, sf);
+                    e.Graphics.DrawString(e.Value?.ToString(), e.CellStyle.Font, foreColorBrush, e.CellBounds, sf);
 
                     e.Handled = true;
                 }
