@@ -39,7 +39,6 @@ namespace LicitEval
                 XFont font8 = new XFont("Arial", 8, XFontStyle.Regular);
                 XFont font10N = new XFont("Arial", 10, XFontStyle.Bold);
                 XFont font8N = new XFont("Arial", 8, XFontStyle.Bold);
-                XFont font7Fecha = new XFont("Arial", 7, XFontStyle.Regular);
                 XFont font12N = new XFont("Arial", 12, XFontStyle.Bold);
                 XFont font16N = new XFont("Arial", 16, XFontStyle.Bold);
 
@@ -121,8 +120,6 @@ namespace LicitEval
                     // Crear una nueva página en el documento
                     newPage = document.AddPage();
                     newGraph = XGraphics.FromPdfPage(newPage);
-                    
-                    XTextFormatter newtf = new XTextFormatter(newGraph);
                 }
 
                     // startY is passed by reference and comes back one row below the last drawn

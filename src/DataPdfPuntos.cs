@@ -48,23 +48,11 @@ namespace LicitEval
                 string datostBoxExpediente = tBoxExpediente.Text;
                 string datostBoxDescripcion = tBoxDescripcion.Text;
                 string datostBoxPBL = tBoxPBL.Text;
-                string datoslblNumLicitadores = lblNumLicitadores.Text;
                 string datostBoxPuntosPrecio = tBoxPuntosPrecio.Text;
                 string datostBoxLicitadoresAdmitidos = tBoxLicitadoresAdmitidos.Text;
-                string datoslblPuntuacionMinima = tbPuntuacionMinima.Text;
-                string datoslblPuntuacionMinima2 = tbPuntuacionMinima2.Text;
-                string datoslblOfertaMasVentajosa = lblOfertaMasVentajosa.Text;
                 string datoslblTextosFormulas = lblTextosFormulas.Text;
                 string datoslblTextosTipoFormula = lblTextosTipoFormula.Text;
-                string datoslblMediaTodasOfertas = lblMediaTodasOfertas.Text;
-                string datoslblMediaBajas = lblMediaBajas.Text;
-                string datoslblMediaPorcienBajas = lblMediaPorcienBajas.Text;
-                string datoslblMediaOfertasIncluidas = lblMediaOfertasIncluidas.Text;
-                string datoslblImporteBajaTemeraria = lblImporteBajaTemeraria.Text;
-                string datostBoxMensaje = tBoxMensaje.Text;
 
-                string lblMenorMayor = rBMenorMayor.Text;
-                string lblMayorMayor = rBMayorMayor.Text;
                 string fechaActual = DateTime.Now.ToString("dd/MM/yyyy");
 
                 // The date goes in at Y 820, near the bottom edge of an A4 page (about 842 points
@@ -114,7 +102,6 @@ namespace LicitEval
                 {
                     secondPage = pdfDocument.AddPage();
                     secondPageGraph = XGraphics.FromPdfPage(secondPage);
-                    XTextFormatter tf2 = new XTextFormatter(secondPageGraph);
                 }
 
                 // startY is passed by reference and comes back just below the last row drawn, so

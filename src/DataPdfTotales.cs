@@ -61,7 +61,6 @@ namespace LicitEval
                 XFont font8 = new XFont("Arial", 8, XFontStyle.Regular);
                 XFont font10N = new XFont("Arial", 10, XFontStyle.Bold);
                 XFont font8N = new XFont("Arial", 8, XFontStyle.Bold);
-                XFont font7 = new XFont("Arial", 7, XFontStyle.Regular);
                 XFont font12N = new XFont("Arial", 12, XFontStyle.Bold);
                 XFont font16N = new XFont("Arial", 16, XFontStyle.Bold);
 
@@ -71,22 +70,10 @@ namespace LicitEval
                 string datostBoxExpediente = tBoxExpediente.Text;
                 string datostBoxDescripcion = tBoxDescripcion.Text;
                 string datostBoxPBL = tBoxPBL.Text;               
-                string datoslblNumLicitadores = lblNumLicitadores.Text;
                 string datostBoxPuntosTotal = tBoxPuntosTotal.Text;
                 string datostBoxLicitadoresAdmitidos = tBoxLicitadoresAdmitidos.Text;
-                string datostbPuntuacionMinima = tbPuntuacionMinima.Text;
-                string datostbPuntuacionMinima2 = tbPuntuacionMinima2.Text;
-                string datoslblOfertaMasVentajosa = lblOfertaMasVentajosa.Text;
                 string datoslblTextosFormulas = lblTextosFormulas.Text;
                 string datoslblTextosTipoFormula = lblTextosTipoFormula.Text;
-                string datoslblMediaTodasOfertas = lblMediaTodasOfertas.Text;
-                string datoslblMediaBajas = lblMediaBajas.Text;
-                string datoslblMediaPorcienBajas = lblMediaPorcienBajas.Text;
-                string datoslblMediaOfertasIncluidas = lblMediaOfertasIncluidas.Text;
-                string datoslblImporteBajaTemeraria = lblImporteBajaTemeraria.Text;
-                string datostBoxMensaje = tBoxMensaje.Text;
-                string datosLabelMenorIgualA11 = rBMenorMayor.Text;
-                string datosLabelMenorIgualA12 = rBMayorMayor.Text;
 
                 // Fecha actual
                 string fechaHoy = DateTime.Now.ToString("dd/MM/yyyy");
@@ -138,7 +125,6 @@ namespace LicitEval
                 {
                     pdfPage2 = pdfDoc.AddPage();
                     graph2 = XGraphics.FromPdfPage(pdfPage2);
-                    XTextFormatter textFormatter2 = new XTextFormatter(graph2);
                 }
 
 
@@ -360,7 +346,7 @@ namespace LicitEval
                 int marginLeft = 35;
 
                 // Seleccionar el gráfico adecuado según la página actual
-                XGraphics currentGraph = activaGraph2 == true ? graph2 : graph;
+                XGraphics currentGraph = activaGraph2 ? graph2 : graph;
 
                 // Pintar de color amarillo la fila si el 'Total Puntuación' es el más alto
                 if (rowIndex == maxTotalPuntuacionRowIndex)
@@ -390,9 +376,6 @@ namespace LicitEval
 
                     // Configurar el color del texto
                     var brush = XBrushes.Black;
-
-                    // Justificar el texto según la columna
-                    var alignment = columnAlignments[colIndex];
 
                     // Ajustar texto
                     cellValue = FormatearTexto(cellValue, currentGraph, font, columnWidths[colIndex] - 10);

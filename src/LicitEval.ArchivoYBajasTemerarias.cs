@@ -584,7 +584,6 @@ namespace LicitEval
                         // The first two parsed offers are taken as the pair; this assumes they are
                         // the two bidders' offers.
                         decimal oferta1 = Math.Max(ofertas[0], ofertas[1]); // Mayor
-                        decimal oferta2 = Math.Min(ofertas[0], ofertas[1]); // Menor
                         decimal bajaTemeraria;
 
                         for (int i = 0; i < dataGridView1.Rows.Count; i++)
@@ -799,9 +798,6 @@ namespace LicitEval
 
                             // Si no hay ofertas que superan la media + 10%, calcular la referencia basada en la media
                             decimal ofertaReferencia = media;   // Para el Label
-
-                            // Calcular la diferencia porcentual de la oferta media con respecto a la media original
-                            decimal diferenciaPorcentual = ((ofertas.Average() - media) / media) * 100;
 
                             for (int i = 0; i < dataGridView1.Rows.Count; i++)
                             {

@@ -335,8 +335,7 @@ namespace LicitEval
         /// </summary>
         private void CalcularPuntuacionFormulaUsuarioInversa()
         {
-            string formulaUsuario1 = tBoxFormula1.Text;
-            string expresionFormula = PreprocesarFormula(formulaUsuario1);
+            string expresionFormula = PreprocesarFormula(tBoxFormula1.Text);
 
             // The aggregates depend on every row, so they are taken once before the loop and the
             // same values go into each row's expression.
@@ -428,8 +427,7 @@ namespace LicitEval
         /// </summary>
         private void CalcularPuntuacionFormulaUsuarioDirecta()
         {
-            string formulaUsuario2 = tBoxFormula2.Text;
-            string expresionFormula = PreprocesarFormula(formulaUsuario2);
+            string expresionFormula = PreprocesarFormula(tBoxFormula2.Text);
 
             decimal valorMediaPrecio = ObtenerMediaOfertaPrecio();
             decimal valorMaxPrecio = ObtenerOfertaMasAltaPrecio();

@@ -57,7 +57,7 @@ namespace LicitEval
                 }
             }
 
-            ofertaMasVentajosaSinRedondear = ofertaMasBarata != Decimal.MaxValue ? ofertaMasBarata : (decimal?)null;
+            ofertaMasVentajosaSinRedondear = ofertaMasBarata != Decimal.MaxValue ? ofertaMasBarata : null;
 
             // Mostrar el resultado o un mensaje si no se encontró ninguna oferta válida
             if (ofertaMasBarata != Decimal.MaxValue)
@@ -93,7 +93,7 @@ namespace LicitEval
                 }
             }
 
-            ofertaMasVentajosaSinRedondear = ofertaMasCara != Decimal.MinValue ? ofertaMasCara : (decimal?)null;
+            ofertaMasVentajosaSinRedondear = ofertaMasCara != Decimal.MinValue ? ofertaMasCara : null;
 
             // Mostrar el resultado o un mensaje si no se encontró ninguna oferta válida
             if (ofertaMasCara != Decimal.MinValue)
@@ -941,7 +941,7 @@ namespace LicitEval
                 {
                     // Leer las filas actuales del DataGridView en una lista para procesarlas
                     var filasActuales = dataSource.AsEnumerable()
-                                                  .Select(row => row.ItemArray.ToArray()) // Obtiene un array de objetos por cada fila
+                                                  .Select(row => row.ItemArray) // Obtiene un array de objetos por cada fila
                                                   .ToList();
 
                     // Ordenar los datos por puntuación en orden descendente

@@ -245,7 +245,7 @@ namespace LicitEval
             {
                 // Verificar si el valor es numérico (o un número escrito como texto)
                 if (dataGridView1.Rows[e.RowIndex].Cells[e.ColumnIndex].Value != null &&
-                    decimal.TryParse(dataGridView1.Rows[e.RowIndex].Cells[e.ColumnIndex].Value.ToString(), out decimal oferta))
+                    decimal.TryParse(dataGridView1.Rows[e.RowIndex].Cells[e.ColumnIndex].Value.ToString(), out _))
                 {
                     // Calcular la baja y mostrar el mensaje solo si es un número válido
                     Calcular();
@@ -374,7 +374,7 @@ namespace LicitEval
             int cantidadLicitadores = Convert.ToInt32(lblNumLicitadores.Text);
 
             // Determinar la parte correspondiente del texto
-            string resultado = "";
+            string resultado;
 
             // Only the legal rule text for the current number of bidders is chosen here; the
             // threshold check itself is not done in this method.

@@ -178,7 +178,6 @@ namespace LicitEval
         /// changes.
         /// </summary>
         private bool cambiosSinGuardar = true;
-        private string filePath = ""; 
 
         List<Criterio> listaCriterios = new List<Criterio>();
 
