@@ -341,8 +341,7 @@ namespace LicitEval
         private static void DibujarTabla(DataGridView dataGridView, XGraphics graph, XGraphics graph2, XFont fontEncabezado, XFont fontCeldas, XPen pen, int startX, ref int startY,
             int rowHeight, int[] columnWidths, XStringAlignment[] columnAlignments, int decimales, int numeroFilas)
         {
-            // This draws the header cells with a bottom rule and a right rule for each one. Only
-            // the first page uses startX; the data rows always start at x = 35.
+            // This draws the header cells with a bottom rule and a right rule for each one.
             void DibujarEncabezados(XGraphics currentGraph, int x, int y)
             {
                 for (int i = 0; i < dataGridView.Columns.Count; i++)
@@ -378,7 +377,7 @@ namespace LicitEval
                     startY += rowHeight;
                 }
 
-                int x = 35;
+                int x = startX;
 
                 // Usar el gráfico adecuado
                 var currentGraph = useGraph2 ? graph2 : graph;

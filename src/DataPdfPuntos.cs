@@ -306,7 +306,7 @@ namespace LicitEval
                     startY += rowHeight;
                 }
 
-                int currentX = 35; // Reset X position for each row
+                int currentX = startX; // Reset X position for each row
 
                 // Si se han impreso mas de 46, dibujamos en la segunda página.
                 XGraphics currentGraph = has46RowsBeenPrinted ? graph2 : graph;

@@ -343,7 +343,7 @@ namespace LicitEval
                 }
 
                 // Definir margen izquierdo sin sangría
-                int marginLeft = 35;
+                int marginLeft = startX;
 
                 // Seleccionar el gráfico adecuado según la página actual
                 XGraphics currentGraph = activaGraph2 ? graph2 : graph;

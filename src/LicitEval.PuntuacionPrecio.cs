@@ -1,4 +1,4 @@
-#region------------------------------------------------------------------0.0 REFERENCIAS--------------------------------------------------------------------
+#region------------------------------------------------------------------REFERENCIAS--------------------------------------------------------------------
 
 using System;
 using System.Drawing;
@@ -11,21 +11,11 @@ using System.Windows.Forms.DataVisualization.Charting;
 
 namespace LicitEval
 {
-    #region---------------------------------------------------------------------0.1 DEFINICIÓN CLASES DESDE LICITEVAL-------------------------------------
+    #region---------------------------------------------------------------------DEFINICIÓN CLASES DESDE LICITEVAL-------------------------------------
 
    
     public partial class LicitEval : Form
     {
-        #region -------------------------------------DEFINICIONES GENERALES, CÁLCULO para que funcionen dentro y fuera del TabControl
-
-
-
-       
-       
-
-        #endregion
-
-
         #region ----------------------------------------------CÁLCULO DE PUNTOS----------------------------------------
 
 

@@ -551,7 +551,7 @@ namespace LicitEval
 
         private void LicitEval_Load(object sender, EventArgs e)
         {
-            // Cargar settings.json al abrir LicitEval 
+            // Cargar el organismo de config.txt al abrir LicitEval
             lblOrganismo.Text = DataVariables.ObtenerOrganismo();
 
             // Si el usuario ha elegido un escudo, se pinta
@@ -600,7 +600,7 @@ namespace LicitEval
                 {
                     // Actualizar la etiqueta del organismo con el valor proporcionado por el usuario
                     lblOrganismo.Text = form.NuevoOrganismo;
-                    // Guardar el organismo en settings.json
+                    // Guardar el organismo y los decimales en config.txt
                     DataVariables.GuardarConfiguracion(form.NuevoOrganismo, form.NumeroDecimales);
                 }
             }
