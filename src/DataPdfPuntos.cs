@@ -211,7 +211,7 @@ namespace LicitEval
         /// Draws the emblem, if any, and the fixed header fields at absolute positions on page one.
         /// Those positions assume the table starts at Y 200.
         /// </summary>
-        internal static void DibujarEncabezadoYPictureBox(XGraphics graph, XTextFormatter textFormatter, PictureBox pictureBoxEscudo, string datoslblOrganismo, string datostBoxExpediente, string datostBoxDescripcion, string datostBoxPBL, string datostBoxLicitadoresAdmitidos, string datostBoxPuntosPrecio, XFont font10, XFont font10N, XFont font12N, XFont font16N, PdfPage pdfPage, string lblTextoNuevo = "Informe puntuación criterio precio.")
+        internal static void DibujarEncabezadoYPictureBox(XGraphics graph, XTextFormatter textFormatter, PictureBox pictureBoxEscudo, string datoslblOrganismo, string datostBoxExpediente, string datostBoxDescripcion, string datostBoxPBL, string datostBoxLicitadoresAdmitidos, string datostBoxPuntosPrecio, XFont font10, XFont font10N, XFont font12N, XFont font16N, PdfPage pdfPage, string tituloInforme = "Informe puntuación criterio precio.")
         {
             // Dibujar imagen PictureBox si existe
             if (pictureBoxEscudo.Image != null)
@@ -260,7 +260,7 @@ namespace LicitEval
             XRect rect = new XRect(35, 75, pdfPage.Width.Point - 100, 30);
 
             // Dibujar el texto alineado arriba a la izquierda dentro del rectángulo
-            graph.DrawString(lblTextoNuevo, font12N, XBrushes.Black, rect, XStringFormats.TopLeft);
+            graph.DrawString(tituloInforme, font12N, XBrushes.Black, rect, XStringFormats.TopLeft);
 
             // The body's name starts at X 80, to the right of the emblem, which takes at most 40
             // points from X 35.

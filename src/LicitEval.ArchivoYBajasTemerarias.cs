@@ -583,7 +583,7 @@ namespace LicitEval
                     {
                         // The first two parsed offers are taken as the pair; this assumes they are
                         // the two bidders' offers.
-                        decimal oferta1 = Math.Max(ofertas[0], ofertas[1]); // Mayor
+                        decimal ofertaMayor = Math.Max(ofertas[0], ofertas[1]);
                         decimal bajaTemeraria;
 
                         for (int i = 0; i < dataGridView1.Rows.Count; i++)
@@ -594,13 +594,13 @@ namespace LicitEval
                                 // The higher offer is always admitted. The lower one is flagged
                                 // only if it is more than 20% below the higher. For example, with
                                 // 100,000 and 79,000 the threshold is 80,000, so 79,000 is
-                                // flagged. Equal offers both match oferta1 and are both admitted.
-                                if (oferta == oferta1)
+                                // flagged. Equal offers both match ofertaMayor and are both admitted.
+                                if (oferta == ofertaMayor)
                                 {
                                     dataGridView1.Rows[i].Cells["Oferta Temeraria"].Value = "No";
                                     dataGridView1.Rows[i].Cells["Admitido"].Value = true;
                                 }
-                                else if (oferta < oferta1 * 0.8m)
+                                else if (oferta < ofertaMayor * 0.8m)
                                 {
                                     dataGridView1.Rows[i].Cells["Oferta Temeraria"].Value = "Sí";
                                     dataGridView1.Rows[i].Cells["Admitido"].Value = false;
@@ -617,7 +617,7 @@ namespace LicitEval
                         lblMediaOfertasIncluidas.Text = "----";
 
                         // La baja temeraria se calcula como un 20% menos que la oferta más alta
-                        bajaTemeraria = oferta1 * 0.8m;
+                        bajaTemeraria = ofertaMayor * 0.8m;
 
                         // Mostrar la baja temeraria en el Label correspondiente
                         lblImporteBajaTemeraria.Text = bajaTemeraria.ToString("N" + decimales);
